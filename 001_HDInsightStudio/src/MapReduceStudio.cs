@@ -1,0 +1,411 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace HDInsightStudio
+{
+#region MapReduceJobItem
+
+public  class MapReduceJobItem
+{
+    public MapReduceJobItem(string filename) { Filename = filename; }
+
+    public string Name { get { return System.IO.Path.GetFileNameWithoutExtension(Filename); } }
+
+    public string Filename { get; set; }
+}
+
+#endregion 
+
+#region MapReduceStudio
+
+[ViewMaker.Core.View(typeof(MapReduceStudioView)), 
+ ViewMaker.Core.ViewProperty("Window.Width", 600),
+ ViewMaker.Core.ViewProperty("Window.Height", 400)]
+public class MapReduceStudio : HDInsightStudio.JobViewModelBase
+{
+    MapReduceJobItem _MapJob;
+    public MapReduceJobItem MapJob
+    {
+        get { return _MapJob; }
+        set
+        {
+            _MapJob = value;
+            this.OnPropertyChanged("MapJob");
+        }
+    }
+
+    MapReduceJobItem _ReduceJob;
+    public MapReduceJobItem ReduceJob
+    {
+        get { return _ReduceJob; }
+        set
+        {
+            _ReduceJob = value;
+            this.OnPropertyChanged("ReduceJob");
+        }
+    }
+
+    MapReduceJobItem _CombinerJob;
+    public MapReduceJobItem CombinerJob
+    {
+        get { return _CombinerJob; }
+        set
+        {
+            _CombinerJob = value;
+            this.OnPropertyChanged("CombinerJob");
+        }
+    }
+
+    string _output;
+    public string Output
+    {
+        get { return _output; }
+        set
+        {
+            _output = value;          
+        }
+    }
+
+    string _input;
+    public string Input
+    {
+        get { return _input; }
+        set
+        {
+            _input = value;
+            this.OnPropertyChanged("Input");
+        }
+    }
+
+    string _Arguments;
+    public string Arguments
+    {
+        get { return _Arguments; }
+        set
+        {
+            _Arguments = value;
+            
+        }
+    }
+
+    string _Defines;
+    public string Defines
+    {
+        get { return _Defines; }
+        set
+        {
+            _Defines = value;
+            
+        }
+    }
+
+    string _Files;
+    public string Files
+    {
+        get { return _Files; }
+        set
+        {
+            _Files = value;
+            this.OnPropertyChanged("Files");
+        }
+    }
+
+    bool _CopyFiles;
+    public bool CopyFiles
+    {
+        get { return _CopyFiles; }
+        set
+        {
+            _CopyFiles = value;          
+        }
+    }
+
+        
+    bool _busy;
+    public bool Busy
+    {
+        get { return _busy; }
+        set
+        {
+            _busy = value;
+            this.OnPropertyChanged(null);
+        }
+    }
+
+    string _StdErr;
+    public string StdErr
+    {
+        get { return _StdErr; }
+        set
+        {
+            _StdErr = value;
+            this.OnPropertyChanged("StdErr");
+        }
+    }
+
+    public MapReduceStudio()
+        : this(DateTime.Now.ToString("yyyyMMddHHmmss"))
+    {
+
+    }
+    string HomeFolder = "/MapReduceStudio";
+    public MapReduceStudio(string jobId)
+        : base(jobId)
+    {
+        this.Output = this.HomeFolder + "/" + jobId + "/Output/"; 
+        this.Status = this.HomeFolder + "/" + jobId + "/Status/"; 
+        
+    }
+    public System.Windows.Input.ICommand SelectMapCommand
+    {
+        get
+        {
+            return CreateCommand(() => SelectMap(), x => Busy == false);
+        }
+    }
+    void SelectMap()
+    {
+        Microsoft.Win32.OpenFileDialog openfiledialog = new Microsoft.Win32.OpenFileDialog();
+        openfiledialog.Filter = "*.exe|*.exe";
+        if (openfiledialog.ShowDialog() == true)
+        {
+            this.MapJob = new MapReduceJobItem(openfiledialog.FileName);  
+        }
+    }
+    public System.Windows.Input.ICommand SelectCombinerCommand
+    {
+        get
+        {
+            return CreateCommand(() => SelectCombiner(), x => Busy == false);
+        }
+    }
+    void SelectCombiner()
+    {
+        Microsoft.Win32.OpenFileDialog openfiledialog = new Microsoft.Win32.OpenFileDialog();
+        openfiledialog.Filter = "*.exe|*.exe";
+        if (openfiledialog.ShowDialog() == true)
+        {
+            this.CombinerJob = new MapReduceJobItem(openfiledialog.FileName);  
+        }
+    }
+    public System.Windows.Input.ICommand SelectReduceCommand
+    {
+        get
+        {
+            return CreateCommand(() => SelectReduce(), x => Busy == false);
+        }
+    }
+    void SelectReduce()
+    {
+        Microsoft.Win32.OpenFileDialog openfiledialog = new Microsoft.Win32.OpenFileDialog();
+        openfiledialog.Filter = "*.exe|*.exe";
+        if (openfiledialog.ShowDialog() == true)
+        {
+            this.ReduceJob = new MapReduceJobItem(openfiledialog.FileName);
+
+        }
+    }
+    public System.Windows.Input.ICommand ExecuteMapReduceCommand
+    {
+        get
+        {
+            return CreateCommand(() => ExecuteMapReduce(), x => Busy == false);
+        }
+    }        
+    void ExecuteMapReduce()
+    {
+        if (this.MapJob != null || this.ReduceJob != null)
+        {
+            System.ComponentModel.BackgroundWorker wk = new System.ComponentModel.BackgroundWorker();
+            wk.DoWork += (s, e) =>
+            {
+                try
+                {
+                    this.Busy = true;
+                    string _map = null;
+                    string _combiner = null;
+                    string _red = null;
+                    string _full_mapjob = null;                    
+                    string _full_combinerjob = null;                    
+                    string _full_reducejob = null;
+
+                    if (this.MapJob != null)
+                    {
+                        _full_mapjob = this.HomeFolder + "/temp/" + System.IO.Path.GetFileName(this.MapJob.Filename);
+                        _map = System.IO.Path.GetFileName(this.MapJob.Filename);
+                    }
+                    if (this.CombinerJob != null)
+                    {
+                       _full_combinerjob = this.HomeFolder + "/temp/" + System.IO.Path.GetFileName(this.CombinerJob.Filename);
+                       _combiner = System.IO.Path.GetFileName(this.CombinerJob.Filename);
+                    }
+                    if (this.ReduceJob != null)
+                    {
+                        _full_reducejob = this.HomeFolder + "/temp/" + System.IO.Path.GetFileName(this.ReduceJob.Filename);
+                        _red = System.IO.Path.GetFileName(this.ReduceJob.Filename);
+                    }
+                    var dir = Config.HdfsClient.GetDirectoryStatus(this.Output).WaitForResult();
+                    if (dir.Entries.Count() > 0)
+                    {
+                        var output_folder = this.Output;
+                        if (output_folder.EndsWith("/"))
+                            output_folder = output_folder.Substring(0, output_folder.Length - 1);
+
+                        Config.HdfsClient.DeleteDirectory(output_folder, true).Wait();
+                    }
+                    var job_message = new Microsoft.Hadoop.Client.StreamingMapReduceJobCreateParameters()
+                    {
+                        JobName = "MapReduce Studio",
+                        StatusFolder = this.Status,  
+                        Input = this.Input,
+                        Output = this.Output,
+                        Reducer = _red,
+                        Mapper = _map,
+                        Combiner = _combiner
+                    };
+
+                    if (_full_mapjob != null)
+                    {
+                        job_message.Files.Add(_full_mapjob);                        
+                        Config.HdfsClient.CreateFile(this.MapJob.Filename, _full_mapjob).Wait();                        
+                    }
+                    if (_full_combinerjob != null)
+                    {
+                        job_message.Files.Add(_full_combinerjob);
+                        Config.HdfsClient.CreateFile(this.CombinerJob.Filename, _full_combinerjob).Wait();
+                    }
+                    if(_full_reducejob != null)
+                    {
+                        job_message.Files.Add(_full_reducejob);                       
+                        Config.HdfsClient.CreateFile(this.ReduceJob.Filename, _full_reducejob).Wait();                       
+                    }
+                    if (!string.IsNullOrEmpty(this.Files))
+                    {
+                        foreach (var item in this.Files.Split('\n'))
+                        {
+                            if (!string.IsNullOrEmpty(item))
+                            {
+                                string fileName = System.IO.Path.GetFileName(item);
+                                string output = this.HomeFolder + "/temp/" + fileName;
+                                if (this.CopyFiles)
+                                    Config.HdfsClient.CreateFile(item, output).Wait();                                
+                                                                
+                                job_message.Files.Add(output);  
+                            }
+                        }
+                    }
+                    if (!string.IsNullOrEmpty(this.Arguments))
+                    {
+                        foreach (var item in this.Arguments.Split('\n'))
+                        {
+                            if (!string.IsNullOrEmpty(item))
+                            {
+                                job_message.Arguments.Add(item);
+                            }
+                        }
+                    }
+                    if (!string.IsNullOrEmpty(this.Defines))
+                    { 
+                        foreach (var item in this.Defines.Split('\n'))
+                        {
+                            string[] val = item.Split('=');
+                            if (!string.IsNullOrEmpty(item))
+                            {
+                                job_message.Defines.Add(val[0].Trim(), val.Length > 1 ? string.Join("=", val.Skip(1)) : "");
+                            }
+                        }
+                    }
+                    var jobResults = Config.JobClient.CreateStreamingJob(job_message);
+
+                    this.WaitForJobCompletion(jobResults, ProgressProc, 3000);
+
+                     this.StdErr =  this.ReadError("ASCII");                    
+                }
+                finally
+                {
+                    this.Busy = false;
+                }
+            };
+            wk.RunWorkerAsync();
+        }
+    }
+    bool ProgressProc(Microsoft.Hadoop.Client.JobDetails job)
+    {
+        this.StdErr = this.ReadError("ASCII");
+        return true;
+    }
+
+    public System.Windows.Input.ICommand AddFilesCommand
+    {
+        get
+        {
+            return CreateCommand(() => AddFiles(), x => Busy == false);
+        }
+    }
+    void AddFiles()
+    {
+        Microsoft.Win32.OpenFileDialog openfiledialog = new Microsoft.Win32.OpenFileDialog();
+        openfiledialog.Filter = "*.*|*.*";
+        openfiledialog.Multiselect = true;
+        if (openfiledialog.ShowDialog() == true)
+        {
+            var items = new List<string>();
+
+            if(!string.IsNullOrWhiteSpace(this.Files))      
+            foreach (var item in this.Files.Split('\n').Where(x => !string.IsNullOrWhiteSpace(x)))
+            {
+                items.Add(item);
+            }
+
+            foreach (var item in openfiledialog.FileNames)
+            {
+                if(!items.Any(x => string.Compare(x,item, true)==0 ))
+                    items.Add(item);
+            }
+            this.Files = string.Join("\n", items); 
+        }
+    }
+    protected override void Save()
+    {
+        var control = 
+            new Newtonsoft.Json.Linq.JObject(
+                new Newtonsoft.Json.Linq.JProperty("Type", this.GetType().Name),  
+                new Newtonsoft.Json.Linq.JProperty("MapJob", this.MapJob != null ? this.MapJob.Filename : null),
+                new Newtonsoft.Json.Linq.JProperty("ReduceJob", this.ReduceJob != null ? this.ReduceJob.Filename : null),
+                new Newtonsoft.Json.Linq.JProperty("CombinerJob", this.CombinerJob != null ? this.CombinerJob.Filename : null),
+                new Newtonsoft.Json.Linq.JProperty("Input", this.Input),
+                new Newtonsoft.Json.Linq.JProperty("Arguments", this.Arguments),
+                new Newtonsoft.Json.Linq.JProperty("Defines", this.Defines),                
+                new Newtonsoft.Json.Linq.JProperty("Files", this.Files),
+                new Newtonsoft.Json.Linq.JProperty("CopyFiles", this.CopyFiles));
+        this.SaveData(control);
+    }
+
+    protected override void Load()
+    {
+        var control = this.LoadData();
+        if (control == null)
+            return;
+        if ((string)control.Property("Type").Value != this.GetType().Name)
+        {
+            this.ShowMessage("Invalid selected file. " + control.Property("Type").Value, "Message");
+            return;
+        }
+        var mapJob = (string)control.Property("MapJob").Value;
+        var reduceJob = (string)control.Property("ReduceJob").Value;
+        var combinerJob = (string)control.Property("CombinerJob").Value;
+        this.MapJob = mapJob != null ? new MapReduceJobItem(mapJob) : null;
+        this.ReduceJob = reduceJob != null ? new MapReduceJobItem(reduceJob) : null;
+        this.CombinerJob = combinerJob != null ? new MapReduceJobItem(combinerJob) : null;
+        this.Input = (string)control.Property("Input").Value;
+        this.Arguments = (string)control.Property("Arguments").Value;
+        this.Defines = (string)control.Property("Defines").Value;        
+        this.Files = (string)control.Property("Files").Value;
+        this.CopyFiles = (bool)control.Property("CopyFiles").Value;
+    }
+    
+}
+#endregion MapReduceStudio
+
+}

@@ -1,0 +1,84 @@
+using System.Collections.Generic;
+
+namespace ViewMaker.Core.Controls
+{
+    /// <summary>
+    /// ItemsControl要素ビューコントロール
+    /// </summary>
+    public class ItemsControlViewControl : HeaderViewControl
+    {
+        public class Properties : HeaderViewControl.Properties
+        {
+            /// <summary>
+            /// スクロールビューワの有無
+            /// </summary>
+            public const string HasScrollViewer = "HasScrollViewer";
+        }
+
+        /// <summary>
+        /// スクロールビューワの有無
+        /// </summary>
+        public bool HasScrollViewer { get; set; }
+
+        public ItemsControlViewControl()
+        {
+            ControlType = ViewControlType.ItemsControl;
+            IsPanel = false;
+            HeaderPosition = LayoutHeaderPosition.Hidden;
+            ColumnSpan = 0;
+        }
+
+        public override List<XamlNode> CreateXaml(XamlNode parent)
+        {
+            var results = base.CreateXaml(parent);
+            XamlNode control;
+            XamlNode content;
+            if (HasScrollViewer)
+            {
+                control = parent.CreateElement("ScrollViewer");
+                content = control.AddElement("ItemsControl");
+            }
+            else
+            {
+                control = parent.CreateElement("ItemsControl");
+                content = control;
+            }
+            SetBindingAttribute(content, "ItemsSource", Item.BindPath, true);
+            if (Item.Children.Count > 0)
+            {
+                var itemTemplete = content.AddElement("ItemsControl.ItemTemplate").AddElement("DataTemplate").AddElement("StackPanel");
+                foreach (var i in Item.Children)
+                {
+                    foreach (var j in i.CreateXaml(itemTemplete))
+                    {
+                        itemTemplete.AppendChild(j);
+                    }
+                }
+            }
+            ApplyBaseProperty(control);
+            results.Add(control);
+            return results;
+        }
+        public override int? GetItemWidth(ViewControl ctrl)
+        {
+            if (ctrl == this) return Width;
+            if (Item.Parent != null)
+            {
+                var x = Item.Parent.Element as IItemPropProvider;
+                if (x != null) return x.GetItemWidth(ctrl);
+            }
+            return null;
+        }
+        public override int? GetItemHeight(ViewControl ctrl)
+        {
+            if (ctrl == this) return Height;
+            if (Item.Parent != null)
+            {
+                var x = Item.Parent.Element as IItemPropProvider;
+                if (x != null) return x.GetItemHeight(ctrl);
+            }
+            return null;
+        }
+
+    }
+}

@@ -1,0 +1,55 @@
+using System;
+using Sys = System;
+using Win = System.Windows;
+using Cnt = System.Windows.Controls;
+using Doc = System.Windows.Documents;
+using Input = System.Windows.Input;
+using Media = System.Windows.Media;
+using Imaging = System.Windows.Media.Imaging;
+using Col = System.Collections.Generic;
+using Linq = System.Linq;
+using Txt = System.Text;
+using Obs = System.Collections.ObjectModel;
+using Img = System.Windows.Controls.Image;
+using ViewMaker.Core.Utils;
+using System.ComponentModel.Composition;
+using System.Xml;
+using System.Xml.Serialization;
+using System.Windows;
+using System.IO;
+
+namespace ViewMaker.Core.Wpf {
+    [Export(typeof(IViewLayoutPersistenceService))]
+    public class WpfViewLayoutPersistenceService : ViewLayoutPersistenceService {
+        public override string GetDefaultLayoutName(Sys.Type vmType) {
+            return TypeUtil.GetFullTypeString(vmType)
+                .Replace("<", "[")
+                .Replace(">", "]") + ".xml";
+        }
+
+        public override void Save(ViewLayoutItem layout, String filename) {
+            using (FileStream st = new FileStream(filename, FileMode.Create, FileAccess.Write)) {
+                var xml = new XmlSerializer(typeof(ViewLayoutItem));
+                xml.Serialize(st, layout);
+            }
+        }
+
+        public override ViewLayoutItem Load(String filename) {
+            if (!File.Exists(filename)) return null;
+            using (FileStream st = new FileStream(filename, FileMode.Open, FileAccess.Read)) {
+                var xml = new XmlSerializer(typeof(ViewLayoutItem));
+                using (var reader = XmlReader.Create(st, new XmlReaderSettings { DtdProcessing = DtdProcessing.Prohibit, XmlResolver = null }))
+                    return (ViewLayoutItem)xml.Deserialize(reader);
+            }
+        }
+
+        public override void Delete(string filename) {
+            if (!File.Exists(filename)) return;
+            File.Delete(filename);
+        }
+
+        public override bool Exists(string filename) {
+            return File.Exists(filename);
+        }
+    }
+}

@@ -1,0 +1,116 @@
+using Sys = System;
+using Win = System.Windows;
+using Cnt = System.Windows.Controls;
+using Doc = System.Windows.Documents;
+using Input = System.Windows.Input;
+using Media = System.Windows.Media;
+using Imaging = System.Windows.Media.Imaging;
+using Col = System.Collections.Generic;
+using Linq = System.Linq;
+using Txt = System.Text;
+using Obs = System.Collections.ObjectModel;
+using Img = System.Windows.Controls.Image;
+using Conf = System.Configuration;
+using System.ComponentModel;
+using System.ComponentModel.DataAnnotations;
+using System.Collections.Generic;
+using N = System.Linq.Enumerable;
+
+namespace ViewMaker.Core.Controls {
+    public class TextBoxViewControl : HeaderViewControl {
+        public class Properties : HeaderViewControl.Properties {
+            public const string StringFormat = "StringFormat";
+            public const string IsReadOnly = "IsReadOnly";
+            public const string IsMultiline = "IsMultiline";
+            public const string IsEmptyAsNull = "IsEmptyAsNull";
+            public const string TextAlignment = "TextAlignment";
+            public const string LostFocusCommand = "LostFocusCommand";
+            public const string EnterKeyCommand = "EnterKeyCommand";
+        }
+
+        public string StringFormat { get; set; }
+
+        [DefaultValue(false)]
+        public bool IsReadOnly { get; set; }
+
+        [DefaultValue(false)]
+        public bool IsMultiline { get; set; }
+
+        [DefaultValue(false)]
+        public bool IsEmptyAsNull { get; set; }
+
+        [View(ViewControlType.ComboBox)]
+        [Display(Name = "Text Align", Description = "Text Alignment" , GroupName = "Layout")]
+        [ViewProperty(
+            "ItemsSource" , 
+            "HorizontalAlignmentList")]
+        public LayoutHorizontalAlignment? TextAlignment { get; set; }
+
+        [Display(GroupName = "Command")]
+        [View(ViewControlType.ComboBox)]
+        [ViewProperty(
+            "ItemsSource" , 
+            "Item.CommandList")]
+        [ViewProperty(
+            "IsEditable" , 
+            true
+            )]
+        public string LostFocusCommand { get; set; }
+
+        [Display(GroupName = "Command")]
+        [ViewProperty(
+            "IsEditable" , 
+            true
+            )]
+        [View(ViewControlType.ComboBox)]
+        [ViewProperty(
+            "ItemsSource" , 
+            "Item.CommandList")]
+        public string EnterKeyCommand { get; set; }
+
+        public TextBoxViewControl()
+            : base() {
+            ControlType = ViewControlType.TextBox;
+        }
+
+        public override List<XamlNode> CreateXaml(XamlNode parent) {
+            var ret = base.CreateXaml(parent);
+            var control = parent.CreateElement("TextBox");
+
+            if(IsReadOnly)
+                control.SetAttribute(Properties.IsReadOnly, IsReadOnly.ToString());
+
+            if (IsMultiline) {
+                control.SetAttribute("TextWrapping", "Wrap");
+                control.SetAttribute("AcceptsReturn", "True");
+                control.SetAttribute(
+                    "VerticalScrollBarVisibility", "Auto");
+            }
+
+            if (!string.IsNullOrEmpty(Item.BindPath)) {
+                var pathPrm = Item.BindPath;
+                if (!string.IsNullOrEmpty(StringFormat))
+                    pathPrm += ", StringFormat=" + GetStringFormat(StringFormat);
+
+                if (IsEmptyAsNull)
+                    pathPrm += ", TargetNullValue=''";
+
+                SetBindingAttribute(
+                    control, "Text", pathPrm, Item.IsOneWay);
+            }
+
+            if (TextAlignment.HasValue)
+                control.SetAttribute(Properties.TextAlignment, TextAlignment.ToString());
+
+            if (!string.IsNullOrEmpty(LostFocusCommand))
+                AddBehavior(control, "LostFocusBehavior", LostFocusCommand);
+
+            if (!string.IsNullOrEmpty(EnterKeyCommand))
+                AddBehavior(control, "EnterKeyBehavior", EnterKeyCommand);
+
+            ApplyBaseProperty(control);
+            ret.Add(control);
+            return ret;
+        }
+    }
+}

@@ -1,0 +1,10 @@
+using System.Windows;
+
+namespace ViewMaker.Core.Controls
+{
+    public interface IItemPropProvider
+    {
+        int? GetItemWidth(ViewControl ctrl);
+        int? GetItemHeight(ViewControl ctrl);
+    }
+}

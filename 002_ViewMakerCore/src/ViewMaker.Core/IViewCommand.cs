@@ -1,0 +1,9 @@
+using System;
+
+namespace ViewMaker.Core
+{
+    public interface IViewCommand
+    {
+        event EventHandler<ViewCommandEventArgs> ViewCommandNotified;
+    }
+}

@@ -1,0 +1,9 @@
+using System.Windows;
+
+namespace ViewMaker.Core
+{
+    public interface IViewContent
+    {
+        object Content { get; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace ViewMaker.Core
+{
+    public interface IViewGenerateService : IViewContentGenerateService
+    {
+        IView BuildWindowView(object viewModel, ViewLayoutItem layout = null, bool editable = true);
+    }
+}

@@ -1,0 +1,18 @@
+using System;
+using System.IO;
+
+namespace ViewMaker.Core
+{
+    public interface IViewLayoutPersistenceService
+    {
+        string GetDefaultLayoutName(Type vmType);
+
+        void Save(ViewLayoutItem layout, string name);
+        ViewLayoutItem Load(string name);
+        void Delete(string name);
+        bool Exists(string name);
+
+        ViewLayoutItem Deserialize(Stream st);
+        void Serialize(ViewLayoutItem layout, Stream st);
+    }
+}

@@ -1,0 +1,6 @@
+using System.ComponentModel.DataAnnotations;
+
+namespace ViewMaker.Core
+{
+    public enum LayoutOrientation { Horizontal, Vertical }
+}

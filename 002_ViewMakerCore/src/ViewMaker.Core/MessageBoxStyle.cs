@@ -1,0 +1,6 @@
+using System.Windows;
+
+namespace ViewMaker.Core
+{
+    public enum MessageBoxStyle { Ok, OkCancel }
+}

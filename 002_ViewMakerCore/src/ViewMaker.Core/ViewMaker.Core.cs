@@ -1,0 +1,84 @@
+using System;
+using System.ComponentModel.Composition.Hosting;
+using System.ComponentModel.Composition.Primitives;
+using System.Reflection;
+using System.Collections.Generic;
+using Sys = System;
+using Win = System.Windows;
+using Doc = System.Windows.Documents;
+using Col = System.Collections.Generic;
+using Linq = System.Linq;
+using Txt = System.Text;
+using Obs = System.Collections.ObjectModel;
+using Img = System.Windows.Controls.Image;
+
+namespace ViewMaker.Core {
+    [Sys.Serializable]
+    public class ShowMessageViewCommandInfo {
+        string m_Title;
+        string m_Message;
+        MessageBoxStyle m_Style;
+        Sys.Nullable<bool> m_Result;
+        public string Title {
+            get { return m_Title; }
+            set { m_Title = value; }
+        }
+        public string Message {
+            get { return m_Message; }
+            set { m_Message = value; }
+        }
+        public MessageBoxStyle Style {
+            get { return m_Style; }
+            set { m_Style = value; }
+        }
+        public Sys.Nullable<bool> Result {
+            get { return m_Result; }
+            set { m_Result = value; }
+        }
+    }
+}
+
+namespace ViewMaker.Core.Utils {
+    public static class ServiceLocator {
+        static CompositionContainer staticContainer;
+        static CompositionContainer dynamicContainer;
+        static AggregateCatalog staticCatalog;
+        static AggregateCatalog dynamicCatalog;
+        static Dictionary<Type, ComposablePartCatalog> types = new Dictionary<Type, ComposablePartCatalog>();
+        static ServiceLocator() {
+            staticCatalog = new AggregateCatalog();
+            dynamicCatalog = new AggregateCatalog();
+
+            staticContainer = new CompositionContainer(staticCatalog);
+            dynamicContainer = new CompositionContainer(dynamicCatalog);
+
+            // Register this assembly;
+            staticCatalog.Catalogs.Add(new AssemblyCatalog(Assembly.GetExecutingAssembly()));
+        }
+
+        public static T GetService<T>(string contactName = null) where T : class {
+            T retVal = dynamicContainer.GetExportedValueOrDefault<T>(contactName);
+            if (retVal == null)
+                retVal = staticContainer.GetExportedValueOrDefault<T>(contactName);
+            return retVal;
+        }
+
+        public static void AddService(Type service) {
+            if (types.ContainsKey(service))
+                return;
+
+            var cat = new TypeCatalog(service);
+
+            types.Add(service, cat);
+            dynamicCatalog.Catalogs.Add(cat);
+        }
+
+        public static void RemoveService(Type service) {
+            if (!types.ContainsKey(service))
+                return;
+
+            dynamicCatalog.Catalogs.Remove(types[service]);
+            types.Remove(service);
+        }
+    }
+}

@@ -1,0 +1,10 @@
+namespace ViewMaker.Core.Views
+{
+	public partial class DialogView
+    {
+        public DialogView ()
+        {
+            InitializeComponent ();
+        }
+	}
+}
