@@ -51,5 +51,22 @@ namespace ViewMaker.Core.Wpf {
         public override bool Exists(string filename) {
             return File.Exists(filename);
         }
+
+        /// <summary>
+        /// The layout files in the folder where Save writes them: the XML files whose root is a ViewLayoutItem.
+        /// </summary>
+        public override Col.List<string> ListData() {
+            var list = new Col.List<string>();
+            foreach (var file in Directory.GetFiles(".", "*.xml")) {
+                try {
+                    using (var reader = XmlReader.Create(file, new XmlReaderSettings { DtdProcessing = DtdProcessing.Prohibit, XmlResolver = null }))
+                        if (reader.MoveToContent() == XmlNodeType.Element && reader.LocalName == typeof(ViewLayoutItem).Name)
+                            list.Add(Path.GetFileName(file));
+                } catch (XmlException) {
+                }
+            }
+            list.Sort();
+            return list;
+        }
     }
 }

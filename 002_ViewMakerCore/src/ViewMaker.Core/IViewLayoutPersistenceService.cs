@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 
 namespace ViewMaker.Core
@@ -11,6 +12,7 @@ namespace ViewMaker.Core
         ViewLayoutItem Load(string name);
         void Delete(string name);
         bool Exists(string name);
+        List<string> ListData();
 
         ViewLayoutItem Deserialize(Stream st);
         void Serialize(ViewLayoutItem layout, Stream st);

@@ -16,6 +16,7 @@ namespace ViewMaker.Core {
         public abstract ViewLayoutItem Load(string name);
         public abstract void Delete(string name);
         public abstract bool Exists(string name);
+        public abstract Col.List<string> ListData();
 
         public ViewLayoutItem Deserialize(Stream st) {
             var xml = new XmlSerializer(typeof(ViewLayoutItem));

@@ -161,7 +161,7 @@ namespace ViewMaker.Core
             if(item!=null && buttonItem!=null) {
                 string id = item.Name ?? GenerateName(parent, name);
                 item.Rename(GenerateName(parent, name,"DataPanel"));
-                var panel = new ViewLayoutItem(parent, id,ViewControlType.Grid, name:name);
+                var panel = new ViewLayoutItem(parent, id,ViewControlType.Grid, caption:name);
                 item.Control.GridHeight ="*";
                 buttonItem.Control.GridHeight ="auto"; 
                 panel.AddChild(item);
@@ -228,7 +228,7 @@ namespace ViewMaker.Core
                     if (!IsBrowsable(prop)) continue;//skip
 
                     if(commands==null) {
-                        commands = new ViewLayoutItem(parent, GenerateName(parent, name, "ButtonPanel"), ViewControlType.StackPanel,name:name);
+                        commands = new ViewLayoutItem(parent, GenerateName(parent, name, "ButtonPanel"), ViewControlType.StackPanel,caption:name);
                         var panel = (StackPanelViewControl)commands.Element;
                         panel.Orientation=LayoutOrientation.Horizontal;
                         panel.ItemMargin = ViewMakerSettings.Instance.DefaultButtonItemMargin;

@@ -20,7 +20,7 @@ namespace ViewMaker.Core.ViewModels
         public DialogViewModel (T model)
         {
             this.Content = model;
-            this.ShowCommand = new RelayCommand (this.ShowAction);
+            this.ShowCommand = new RelayCommand (x => this.ShowAction());
         }
         public void ShowAction ()
         {

@@ -51,11 +51,11 @@ namespace ViewMaker.Core.Controls
             ControlType = ViewControlType.CheckBox;
         }
 
-        public override List<Wpf.XamlNode> CreateXaml(Wpf.XamlNode parent)
+        public override List<XamlNode> CreateXaml(XamlNode parent)
         {
             var results = base.CreateXaml(parent);
 
-            Wpf.XamlNode node = parent.CreateElement("CheckBox");
+            XamlNode node = parent.CreateElement("CheckBox");
             SetBindingAttribute(node, "IsChecked", Item.BindPath, Item.IsOneWay);
             SetBindingAttribute(node, "Content",  Content, true);
             if (IsThreeState.HasValue)

@@ -115,7 +115,7 @@ namespace ViewMaker.Core.Controls
             this.ItemsList = new ObservableCollection<string>();
         }
 
-        protected void BindSelectedItem(Wpf.XamlNode node)
+        protected void BindSelectedItem(XamlNode node)
         {
             if (SelectedValuePath != null)
             {

@@ -6,7 +6,6 @@ using System.Windows.Media;
 using ViewMaker.Core.Controls;
 using System.Xml.Serialization;
 using ViewMaker.Core.Utils;
-using ViewMaker.Core.ViewScanner;
 
 namespace ViewMaker.Core.Wpf
 {

@@ -307,7 +307,7 @@ namespace ViewMaker.Core {
 		}
 
 
-		public ViewLayoutItem(ViewLayoutItem parent, string name, ViewControlType type, string bindPath, bool isReadonly, string caption, string description = null, string group = null) {
+		public ViewLayoutItem(ViewLayoutItem parent, string name, ViewControlType type = ViewControlType.Grid, string bindPath = null, bool isReadonly = false, string caption = null, string description = null, string group = null) {
 			this.Parent = parent;
 			this.Name = name;
 			this.BindPath = bindPath;
@@ -318,7 +318,7 @@ namespace ViewMaker.Core {
 			this.Element = type.Create();
 		}
 
-		public ViewLayoutItem(ViewLayoutItem parent, string name, ViewElement custom, string bindPath, bool isReadonly, string caption, string description = null) {
+		public ViewLayoutItem(ViewLayoutItem parent, string name, ViewElement custom, string bindPath = null, bool isReadonly = false, string caption = null, string description = null) {
 			this.Parent = parent;
 			this.Name = name;
 			this.Caption = caption ?? name ?? "";
@@ -572,10 +572,5 @@ namespace ViewMaker.Core {
 			}
 			return null;
 		}
-	}
-
-	public class XamlNodeCreatedEventArgs : EventArgs {
-		public XamlNode Parent { get; set; }
-		public List<XamlNode> Xaml { get; set; }
 	}
 }

@@ -1,7 +1,5 @@
 namespace ViewMaker.Core.Controls
 {
-    using ViewMaker.Core.Util;
-
     using System.Xml.Serialization;
 
     public abstract class ControlViewControl : ViewControl

@@ -1,7 +1,5 @@
 namespace ViewMaker.Core.Controls
 {
-    using ViewMaker.Core.Util;
-
     using System;
     using System.Collections.Generic;
     using System.ComponentModel;
@@ -18,19 +16,19 @@ namespace ViewMaker.Core.Controls
         [DefaultValue(LayoutHeaderPosition.Default)]
         [View(ViewControlType.ComboBox)]
         [ViewProperty("ItemsSource", "HeaderPositionList")]
-        [Display(Name = "Header Position", GroupName = Groups.Layout)]
+        [Display(Name = "Header Position", GroupName = LayoutGroup)]
         public LayoutHeaderPosition HeaderPosition { get; set; }
 
         /// <summary>
         /// Gets or sets HeaderWidth.
         /// </summary>
-        [Display(Name = "Header Width", GroupName = Groups.Layout)]
+        [Display(Name = "Header Width", GroupName = LayoutGroup)]
         public int? HeaderWidth { get; set; }
 
         /// <summary>
         /// Gets or sets HeaderHeight.
         /// </summary>
-        [Display(Name = "Header Height", GroupName = Groups.Layout)]
+        [Display(Name = "Header Height", GroupName = LayoutGroup)]
         public int? HeaderHeight { get; set; }
 
         /// <summary>
@@ -38,22 +36,22 @@ namespace ViewMaker.Core.Controls
         /// </summary>
         [View(ViewControlType.ComboBox)]
         [ViewProperty("ItemsSource", "HorizontalAlignmentList")]
-        [Display(Name = "Header HAlign", Description = "Header Horizontal Alignment", GroupName = Groups.Layout)]
+        [Display(Name = "Header HAlign", Description = "Header Horizontal Alignment", GroupName = LayoutGroup)]
         public LayoutHorizontalAlignment? HeaderHorizontalContentAlignment { get; set; }
 
         /// <summary>
         /// Gets or sets Header vertical align.
         /// </summary>
-        [Display(Name = "Header VAlign", Description = "Header Vertical Alignment", GroupName = Groups.Layout)]
+        [Display(Name = "Header VAlign", Description = "Header Vertical Alignment", GroupName = LayoutGroup)]
         [View(ViewControlType.ComboBox)]
         [ViewProperty("ItemsSource", "VerticalAlignmentList")]
         public LayoutVerticalAlignment? HeaderVerticalAlignment { get; set; }
 
-        [Display(Name = "Header FontSize", GroupName = Groups.Style)]
+        [Display(Name = "Header FontSize", GroupName = StyleGroup)]
         public double? HeaderFontSize { get; set; }
 
         [View(ViewControlType.ComboBox)]
-        [Display(Name = "Header Foreground", GroupName = Groups.Style)]
+        [Display(Name = "Header Foreground", GroupName = StyleGroup)]
         [ViewProperty("IsEditable", true)]
         [ViewProperty("ItemsSource", "ColorList")]
         public string HeaderForeground { get; set; }
@@ -61,7 +59,7 @@ namespace ViewMaker.Core.Controls
         [ViewProperty("ItemsSource", "ColorList")]
         [ViewProperty("IsEditable", true)]
         [View(ViewControlType.ComboBox)]
-        [Display(Name = "Header Background", GroupName = Groups.Style)]
+        [Display(Name = "Header Background", GroupName = StyleGroup)]
         public string HeaderBackground { get; set; }
 
         [Browsable(false)]

@@ -1,7 +1,5 @@
 namespace ViewMaker.Core.Controls
 {
-    using ViewMaker.Core.Util;
-
     using System;
     using System.ComponentModel;
     using System.ComponentModel.DataAnnotations;
@@ -13,7 +11,7 @@ namespace ViewMaker.Core.Controls
     {
         private int? _width;
 
-        [Display(GroupName = Groups.Layout)]
+        [Display(GroupName = LayoutGroup)]
         public int? Width
         {
             get { return _width; }
@@ -30,7 +28,7 @@ namespace ViewMaker.Core.Controls
 
         private int? _height;
 
-        [Display(GroupName = Groups.Layout)]
+        [Display(GroupName = LayoutGroup)]
         public int? Height
         {
             get { return _height; }
@@ -50,7 +48,7 @@ namespace ViewMaker.Core.Controls
         private int? _canvasLeft;
 
         [ViewProperty("IsVisibile", "IsCanvasElement")]
-        [Display(Name = "Canvas Left", GroupName = Groups.Layout)]
+        [Display(Name = "Canvas Left", GroupName = LayoutGroup)]
         public int? CanvasLeft
         {
             get { return _canvasLeft; }
@@ -67,7 +65,7 @@ namespace ViewMaker.Core.Controls
         private int? _canvasTop;
 
         [ViewProperty("IsVisibile", "IsCanvasElement")]
-        [Display(Name = "Canvas Top", GroupName = Groups.Layout)]
+        [Display(Name = "Canvas Top", GroupName = LayoutGroup)]
         public int? CanvasTop
         {
             get { return _canvasTop; }
@@ -79,17 +77,17 @@ namespace ViewMaker.Core.Controls
         }
 
         [ViewProperty("IsVisibile", "IsGridElement")]
-        [Display(Name = "Grid Height", GroupName = Groups.Layout)]
+        [Display(Name = "Grid Height", GroupName = LayoutGroup)]
         public string GridHeight { get; set; }
 
         [ViewProperty("IsVisibile", "IsGridElement")]
-        [Display(Name = "Grid Width", GroupName = Groups.Layout)]
+        [Display(Name = "Grid Width", GroupName = LayoutGroup)]
         public string GridWidth { get; set; }
 
         /// <summary>
         /// Gets or sets VerticalAlignment.
         /// </summary>
-        [Display(Name = "Vertical Align", Description = "Vertical Alignment", GroupName = Groups.Layout)]
+        [Display(Name = "Vertical Align", Description = "Vertical Alignment", GroupName = LayoutGroup)]
         [View(ViewControlType.ComboBox)]
         [ViewProperty("ItemsSource", "VerticalAlignmentList")]
         public LayoutVerticalAlignment? VerticalAlignment { get; set; }
@@ -97,18 +95,18 @@ namespace ViewMaker.Core.Controls
         /// <summary>
         /// Gets or sets HorizontalAlignment string. It can be "Left", "Center", "Right" or "Stretch".
         /// </summary>        
-        [Display(Name = "Horizontal Align", Description = "Horizontal Alignment", GroupName = Groups.Layout)]
+        [Display(Name = "Horizontal Align", Description = "Horizontal Alignment", GroupName = LayoutGroup)]
         [ViewProperty("ItemsSource", "HorizontalAlignmentList")]
         [View(ViewControlType.ComboBox)]
         public LayoutHorizontalAlignment? HorizontalAlignment { get; set; }
 
 
         [ViewProperty("IsVisibile", "IsGridElement")]
-        [Display(Name = "Grid RowSpan", GroupName = Groups.Layout)]
+        [Display(Name = "Grid RowSpan", GroupName = LayoutGroup)]
         public int RowSpan { get; set; }
 
         [ViewProperty("IsVisibile", "IsGridElement")]
-        [Display(Name = "Grid ColumnSpan", GroupName = Groups.Layout)]
+        [Display(Name = "Grid ColumnSpan", GroupName = LayoutGroup)]
         public int ColumnSpan { get; set; }
         /// <summary>
         /// Gets or sets to enabled state of the control based on mode data binded to.
@@ -116,7 +114,7 @@ namespace ViewMaker.Core.Controls
         [ViewProperty("IsEditable", true)]
         [View(ViewControlType.ComboBox)]
         [ViewProperty("ItemsSource", "BindablePathList")]
-        [Display(GroupName = Groups.General)]
+        [Display(GroupName = GeneralGroup)]
         public virtual string IsEnabled { get; set; }
 
         /// <summary>
@@ -124,15 +122,15 @@ namespace ViewMaker.Core.Controls
         /// </summary>
         [ViewProperty("IsEditable", true)]
         [ViewProperty("ItemsSource", "BindablePathList")]
-        [Display(GroupName = Groups.General)]
+        [Display(GroupName = GeneralGroup)]
         [View(ViewControlType.ComboBox)]
         public virtual string IsVisibile { get; set; }
 
-        [Display(GroupName = Groups.Style)]
+        [Display(GroupName = StyleGroup)]
         public double? FontSize { get; set; }
 
         [View(ViewControlType.ComboBox)]
-        [Display(GroupName = Groups.Style)]
+        [Display(GroupName = StyleGroup)]
         [ViewProperty("ItemsSource", "ColorList")]
         [ViewProperty("IsEditable", true)]
         public string Foreground { get; set; }
@@ -140,12 +138,12 @@ namespace ViewMaker.Core.Controls
         [ViewProperty("ItemsSource", "ColorList")]
         [View(ViewControlType.ComboBox)]
         [ViewProperty("IsEditable", true)]
-        [Display(GroupName = Groups.Style)]
+        [Display(GroupName = StyleGroup)]
         public string Background { get; set; }
 
         [ViewProperty("Command", "FitVerticalAlignmentCommand")]
         [XmlIgnore]
-        [Display(Name = "", GroupName = Groups.Layout)]
+        [Display(Name = "", GroupName = LayoutGroup)]
         [View(ViewControlType.Hyperlink)]
         public string FitVerticalAlignmentLink
         {

@@ -317,7 +317,7 @@ namespace ViewMaker.Core.Controls
 		/// <summary>
 		/// バインド文字取得
 		/// </summary>
-		protected void SetBindingAttribute(XamlNode parent, string attr, string path, bool oneWay)
+		protected void SetBindingAttribute(XamlNode parent, string attr, string path, bool oneWay = true)
 		{
 			if (string.IsNullOrEmpty(path)) return;
 			if (path == ".")

@@ -11,7 +11,6 @@ using System.ComponentModel;
 using ViewMaker.Core.Controls;
 using ViewMaker.Core.Utils;
 using System.Reflection;
-using ViewMaker.Core.Wpf.Controls;
 using ViewMaker.Core.Views;
 
 namespace ViewMaker.Core.ViewModels
