@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using ViewMaker;
 
 namespace HDInsightStudio
 {
@@ -245,8 +246,9 @@ public class MapReduceStudio : HDInsightStudio.JobViewModelBase
                         _full_reducejob = this.HomeFolder + "/temp/" + System.IO.Path.GetFileName(this.ReduceJob.Filename);
                         _red = System.IO.Path.GetFileName(this.ReduceJob.Filename);
                     }
-                    var dir = Config.HdfsClient.GetDirectoryStatus(this.Output).WaitForResult();
-                    if (dir.Entries.Count() > 0)
+                    // a missing output folder (the job's first run) has nothing to delete
+                    var dir = Config.HdfsClient.GetDirectoryStatus(this.Output).ContinueWith(t => t.IsFaulted ? null : t.Result).WaitForResult();
+                    if (dir != null && dir.Entries.Count() > 0)
                     {
                         var output_folder = this.Output;
                         if (output_folder.EndsWith("/"))
@@ -282,7 +284,7 @@ public class MapReduceStudio : HDInsightStudio.JobViewModelBase
                     }
                     if (!string.IsNullOrEmpty(this.Files))
                     {
-                        foreach (var item in this.Files.Split('\n'))
+                        foreach (var item in this.Files.Split('\r', '\n'))
                         {
                             if (!string.IsNullOrEmpty(item))
                             {
@@ -297,7 +299,7 @@ public class MapReduceStudio : HDInsightStudio.JobViewModelBase
                     }
                     if (!string.IsNullOrEmpty(this.Arguments))
                     {
-                        foreach (var item in this.Arguments.Split('\n'))
+                        foreach (var item in this.Arguments.Split('\r', '\n'))
                         {
                             if (!string.IsNullOrEmpty(item))
                             {
@@ -307,7 +309,7 @@ public class MapReduceStudio : HDInsightStudio.JobViewModelBase
                     }
                     if (!string.IsNullOrEmpty(this.Defines))
                     { 
-                        foreach (var item in this.Defines.Split('\n'))
+                        foreach (var item in this.Defines.Split('\r', '\n'))
                         {
                             string[] val = item.Split('=');
                             if (!string.IsNullOrEmpty(item))
@@ -353,7 +355,7 @@ public class MapReduceStudio : HDInsightStudio.JobViewModelBase
             var items = new List<string>();
 
             if(!string.IsNullOrWhiteSpace(this.Files))      
-            foreach (var item in this.Files.Split('\n').Where(x => !string.IsNullOrWhiteSpace(x)))
+            foreach (var item in this.Files.Split('\r', '\n').Where(x => !string.IsNullOrWhiteSpace(x)))
             {
                 items.Add(item);
             }

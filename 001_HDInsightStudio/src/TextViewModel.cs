@@ -4,7 +4,7 @@ namespace HDInsightStudio
     [ViewMaker.Core.ViewProperty("HeaderPosition",ViewMaker.Core.LayoutHeaderPosition.Hidden)]
     [ViewMaker.Core.ViewProperty("Margin","10")]
     [ViewMaker.Core.ViewProperty("Window.Height", 300)]
-    [ViewMaker.Core.View(ViewMaker.Core.ViewControlType.Group, Title = "Code Viewer")]
+    [ViewMaker.Core.View(ViewMaker.Core.ViewControlType.Grid, Title = "Code Viewer")]
     public class TextViewModel : ViewMaker.ViewModelBase
     {
         [ViewMaker.Core.ViewProperty("GridHeight", "*")]

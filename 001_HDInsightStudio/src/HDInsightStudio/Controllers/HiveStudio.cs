@@ -65,7 +65,7 @@ namespace HDInsightStudio
         /// <summary>
         /// 出力メッセージ。
         /// </summary>
-        [View(ViewControlType.MultiTextBox)]
+        [View(ViewControlType.TextBox)]
         [ViewProperty("GridHeight", "*")]
         [ViewProperty("IsMultiline", true)]
         [ViewProperty("IsReadOnly", true)]

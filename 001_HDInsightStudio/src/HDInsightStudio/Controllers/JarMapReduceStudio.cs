@@ -187,7 +187,7 @@ namespace HDInsightStudio
                     };
                     if (!string.IsNullOrEmpty(Arguments))
                     {
-                        foreach (var line in Arguments.Split('\n'))
+                        foreach (var line in Arguments.Split('\r', '\n'))
                         {
                             if (!string.IsNullOrEmpty(line))
                             {
@@ -197,7 +197,7 @@ namespace HDInsightStudio
                     }
                     if (!string.IsNullOrEmpty(Defines))
                     {
-                        foreach (var line in Defines.Split('\n'))
+                        foreach (var line in Defines.Split('\r', '\n'))
                         {
                             var items = line.Split(new char[] { '=' });
                             if (!string.IsNullOrEmpty(line))

@@ -113,7 +113,7 @@ namespace HDInsightStudio
 
         [ViewProperty("SelectedItem", "CurrentItem")]
         [Browsable(true)]
-        [View(ViewControlType.ListView)]
+        [View(ViewControlType.DataGrid)]
         public ObservableCollection<FileItem> Files
         { get { if (_files == null) _files = new ObservableCollection<FileItem>(); return _files; } }
 

@@ -1,0 +1,10 @@
+namespace HDInsightStudio
+{
+    public partial class HiveStudioView
+    {
+        public HiveStudioView()
+        {
+            InitializeComponent();
+        }
+    }
+}

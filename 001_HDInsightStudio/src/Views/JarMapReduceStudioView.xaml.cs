@@ -1,0 +1,10 @@
+namespace HDInsightStudio
+{
+    public partial class JarMapReduceStudioView
+    {
+        public JarMapReduceStudioView()
+        {
+            InitializeComponent();
+        }
+    }
+}
