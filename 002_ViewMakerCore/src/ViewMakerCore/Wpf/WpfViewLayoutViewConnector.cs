@@ -71,6 +71,13 @@ namespace ViewMaker.Core.Wpf
             {
                 editor.ShowLayoutViewerCommand.Execute(null);
             };
+            //saved layout list
+            var menuLayoutList = new MenuItem() { Header = "Layout List" };
+            content.ContextMenu.Items.Add(menuLayoutList);
+            menuLayoutList.Click += (e, t) =>
+            {
+                ViewUtil.ShowDialog(new ViewLayoutDataViewModel(), true);
+            };
 
             view = ViewUtil.BuildView(editor, false);
             content.Unloaded += Content_Unloaded;
