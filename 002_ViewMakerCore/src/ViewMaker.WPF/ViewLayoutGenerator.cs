@@ -87,8 +87,9 @@ namespace ViewMaker.Core
 			{
 				string name = TypeUtil.GetTypeString(type).Replace(",","_");
 				item = GenerateViewLayout(null,name, type,null);
-				if (item != null) item.BindPath = ".";
 			}			
+			else item = TryLoadViewLayout(type);
+			if (item != null) item.BindPath = ".";
 			return item;
 		}
 

@@ -107,6 +107,7 @@ namespace ViewMaker.Core.ViewModels
                     targetLayout = ViewLayoutPersistence.Deserialize(stream);
                     GenerateXml(targetLayout);
 
+                    targetLayout.Owner = targetViewModel;
                     targetViewModel.Root.Clear();
                     targetViewModel.Root.Add(targetLayout);
                 }
