@@ -1,3 +1,4 @@
+using System.Text;
 using System.Windows;
 using ViewMaker;
 
@@ -10,6 +11,7 @@ namespace HDInsightStudio
     {
         void Application_Startup(object sender, StartupEventArgs e)
         {
+            Encoding.RegisterProvider(CodePagesEncodingProvider.Instance);
             ViewUtil.Show(HdInsightConfig.Instance);
         }
     }

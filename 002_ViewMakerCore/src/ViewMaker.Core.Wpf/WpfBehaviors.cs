@@ -88,7 +88,7 @@ namespace ViewMaker.Core.Wpf {
         static void RequestNavigateHandler(object sender, RequestNavigateEventArgs e) {
             var hyperlink = e.OriginalSource as Hyperlink;
             // opens the url with the default handler
-            Process.Start(e.Uri.AbsoluteUri);
+            Process.Start(new ProcessStartInfo(e.Uri.AbsoluteUri) { UseShellExecute = true });
             e.Handled = true;
         }
     }
