@@ -86,7 +86,7 @@ public class MapReduceStudio : HDInsightStudio.JobViewModelBase
         set
         {
             _Arguments = value;
-            
+            this.OnPropertyChanged("Arguments");
         }
     }
 
@@ -97,7 +97,7 @@ public class MapReduceStudio : HDInsightStudio.JobViewModelBase
         set
         {
             _Defines = value;
-            
+            this.OnPropertyChanged("Defines");
         }
     }
 
@@ -118,7 +118,8 @@ public class MapReduceStudio : HDInsightStudio.JobViewModelBase
         get { return _CopyFiles; }
         set
         {
-            _CopyFiles = value;          
+            _CopyFiles = value;
+            this.OnPropertyChanged("CopyFiles");
         }
     }
 
@@ -314,7 +315,7 @@ public class MapReduceStudio : HDInsightStudio.JobViewModelBase
                             string[] val = item.Split('=');
                             if (!string.IsNullOrEmpty(item))
                             {
-                                job_message.Defines.Add(val[0].Trim(), val.Length > 1 ? string.Join("=", val.Skip(1)) : "");
+                                job_message.Defines[val[0].Trim()] = val.Length > 1 ? string.Join("=", val.Skip(1)) : "";
                             }
                         }
                     }
@@ -329,6 +330,7 @@ public class MapReduceStudio : HDInsightStudio.JobViewModelBase
                     this.Busy = false;
                 }
             };
+            wk.RunWorkerCompleted += ShowError;
             wk.RunWorkerAsync();
         }
     }

@@ -90,6 +90,7 @@ namespace HDInsightStudio
                         this.Busy = false;
                     }
                 };
+                wk.RunWorkerCompleted += ShowError;
                 wk.RunWorkerAsync();
             }
         }

@@ -37,11 +37,6 @@ namespace Microsoft.Hadoop.WebHDFS
             return Path.Combine(Root, path.Trim('/').Replace('/', Path.DirectorySeparatorChar));
         }
 
-        public static string HdfsPath(string localPath)
-        {
-            return Path.GetRelativePath(Root, localPath).Replace(Path.DirectorySeparatorChar, '/');
-        }
-
         /// <summary>Does the work at once: a completed task, or a faulted one when the work fails.</summary>
         public static Task<T> Run<T>(Func<T> work)
         {
@@ -65,7 +60,7 @@ namespace Microsoft.Hadoop.WebHDFS
 
     public class DirectoryEntry
     {
-        /// <summary>The path below the root, without a leading slash.</summary>
+        /// <summary>The entry's name within the listed folder.</summary>
         public string PathSuffix { get; set; }
         public long Length { get; set; }
         public string Type { get; set; }
@@ -94,7 +89,7 @@ namespace Microsoft.Hadoop.WebHDFS
                 {
                     Entries = info.EnumerateFileSystemInfos().OrderBy(x => x.Name, StringComparer.Ordinal).Select(x => new DirectoryEntry()
                     {
-                        PathSuffix = LocalFileSystem.HdfsPath(x.FullName),
+                        PathSuffix = x.Name,
                         Length = x is FileInfo ? ((FileInfo)x).Length : 0,
                         Type = x is FileInfo ? "FILE" : "DIRECTORY",
                     }).ToList()

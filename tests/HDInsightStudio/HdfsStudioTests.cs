@@ -17,8 +17,9 @@ namespace Tests.HDInsightStudio
         public void BrowsingShowsTheFoldersAndFilesOfTheSelectedFolder()
         {
             var path = Cluster.NewFolder();
-            Cluster.Hdfs.CreateDirectory(path + "/sub").Wait();
+            Cluster.Hdfs.CreateDirectory(path + "/sub/inner").Wait();
             Cluster.Put(path + "/data.txt", "12345");
+            Cluster.Put(path + "/sub/deep.txt", "x");
 
             var studio = new HdfsStudio();
             var folder = Open(studio, path);
@@ -31,6 +32,10 @@ namespace Tests.HDInsightStudio
             var sub = (FolderItem)Assert.Single(folder.Children);
             Assert.Equal(new[] { "sub", path + "/sub" }, new[] { sub.Name, sub.Path });
             Assert.Same(folder, sub.Parent);
+
+            studio.SelectedItemChangedCommand.Execute(sub);
+            Assert.Equal(path + "/sub/deep.txt", Assert.Single(sub.Files).Path);
+            Assert.Equal(path + "/sub/inner", ((FolderItem)Assert.Single(sub.Children)).Path);
         }
 
         [Fact]

@@ -53,6 +53,26 @@ namespace Tests.HDInsightStudio
             studio.ExecuteMapReduceCommand.Execute(null);
             Cluster.WaitFor(() => studio.StdErr != null && !studio.Busy);
             Assert.False(Exists(studio.Output));
+
+            var failing = new MapReduceStudio(NewJobId()) { MapJob = new MapReduceJobItem(Cluster.LocalFile("map.exe", "") + ".missing") };
+            AssertFailureIsShown(failing, failing.ExecuteMapReduceCommand, () => failing.Busy);
+        }
+
+        /// <summary>Runs a job that fails and waits for its error message; the studio is no longer busy.</summary>
+        static void AssertFailureIsShown(ViewModel studio, System.Windows.Input.ICommand execute, Func<bool> busy)
+        {
+            var dialogs = new FileDialogs(studio);
+            execute.Execute(null);
+            Cluster.WaitFor(() => dialogs.Messages.Count > 0 && !busy());
+            Assert.Single(dialogs.Messages);
+        }
+
+        /// <summary>A file where the job's home folder should be: the job's status folder cannot be made.</summary>
+        static string BlockedJobId(string homeFolder)
+        {
+            var id = NewJobId();
+            Cluster.Put(homeFolder + "/" + id, "x");
+            return id;
         }
 
         [Fact]
@@ -77,6 +97,9 @@ namespace Tests.HDInsightStudio
             incomplete.ExecuteMapReduceCommand.Execute(null);
             Assert.Equal("", incomplete.StdErr);
             Assert.False(Exists(incomplete.Status));
+
+            var failing = new JarMapReduceStudio(BlockedJobId("/JarMapReduceStudio")) { JarFile = "/jars/wordcount.jar", ClassName = "WordCount" };
+            AssertFailureIsShown(failing, failing.ExecuteMapReduceCommand, () => failing.Busy);
         }
 
         [Fact]
@@ -90,6 +113,9 @@ namespace Tests.HDInsightStudio
             var empty = new HiveStudio(NewJobId()) { InputCommand = " " };
             empty.ExecuteMapReduceCommand.Execute(null);
             Assert.False(Exists(empty.Status));
+
+            var failing = new HiveStudio(BlockedJobId("/HiveStudio")) { InputCommand = "select * from logs" };
+            AssertFailureIsShown(failing, failing.ExecuteMapReduceCommand, () => failing.Busy);
         }
 
         [Fact]
@@ -100,6 +126,9 @@ namespace Tests.HDInsightStudio
             Cluster.WaitFor(() => studio.StdErr != null && !studio.Busy);
             Assert.StartsWith("Sqoop job", studio.StdErr);
             Assert.Contains("command: import --table logs", studio.StdErr.Split('\n'));
+
+            var failing = new SqoopStudio(BlockedJobId("/SqoopReduceStudio")) { InputCommand = "import --table logs" };
+            AssertFailureIsShown(failing, failing.ExecuteMapReduceCommand, () => failing.Busy);
         }
 
         /// <summary>Answers the file dialogs as the view would, with streams in memory.</summary>
@@ -149,7 +178,10 @@ namespace Tests.HDInsightStudio
 
             var loaded = new MapReduceStudio(NewJobId());
             new FileDialogs(loaded) { Saved = dialogs.Saved };
+            var changed = new List<string>();
+            loaded.PropertyChanged += (s, e) => changed.Add(e.PropertyName);
             loaded.LoadCommand.Execute(null);
+            Assert.Equal(new[] { "MapJob", "ReduceJob", "CombinerJob", "Input", "Arguments", "Defines", "Files", "CopyFiles" }, changed);
             Assert.Equal(new object[] { @"C:\jobs\map.exe", null, @"C:\jobs\reduce.exe", "/in", "a\nb", "k=v", @"C:\jobs\lib.dll", true },
                 new object[] { loaded.MapJob.Filename, loaded.CombinerJob, loaded.ReduceJob.Filename, loaded.Input, loaded.Arguments, loaded.Defines, loaded.Files, loaded.CopyFiles });
 

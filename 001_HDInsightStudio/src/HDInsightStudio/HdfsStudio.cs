@@ -168,10 +168,15 @@ namespace HDInsightStudio
             {
                 bw.DoWork += delegate(object sender, DoWorkEventArgs e)
                 {
-                    Config.HdfsClient.DeleteDirectory(targetObject.Path, true);
+                    Config.HdfsClient.DeleteDirectory(targetObject.Path, true).Wait();
                 };
                 bw.RunWorkerCompleted += delegate(object sender, RunWorkerCompletedEventArgs e)
                 {
+                    if (e.Error != null)
+                    {
+                        this.ShowMessage(e.Error.Message);
+                        return;
+                    }
                     ((FolderItem)targetObject.Parent).Children.Remove(targetObject);
                 }; 
                 bw.RunWorkerAsync();
@@ -186,10 +191,15 @@ namespace HDInsightStudio
             {
                 bw.DoWork += delegate(object sender, DoWorkEventArgs e)
                 {
-                    Config.HdfsClient.DeleteDirectory(fileItem.Path, true);
+                    Config.HdfsClient.DeleteDirectory(fileItem.Path, true).Wait();
                 };
                 bw.RunWorkerCompleted += delegate(object sender, RunWorkerCompletedEventArgs e)
                 {
+                    if (e.Error != null)
+                    {
+                        this.ShowMessage(e.Error.Message);
+                        return;
+                    }
                     FolderItem folderItem = (FolderItem)fileItem.Parent;
                     folderItem.Files.Remove(fileItem);
                 };

@@ -155,6 +155,8 @@ namespace HDInsightStudio
                     Output = ReadOutput();
                     Busy = false;
                 };
+                thd.RunWorkerCompleted += (s, e) => Busy = false;
+                thd.RunWorkerCompleted += ShowError;
                 thd.RunWorkerAsync();
             }
         }

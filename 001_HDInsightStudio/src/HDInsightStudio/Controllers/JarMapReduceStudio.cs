@@ -202,7 +202,7 @@ namespace HDInsightStudio
                             var items = line.Split(new char[] { '=' });
                             if (!string.IsNullOrEmpty(line))
                             {
-                                mapReduceJobCreateParameters.Defines.Add(items[0].Trim(), items.Length > 1 ? (string.Join("=", items.Skip(1))) : "");
+                                mapReduceJobCreateParameters.Defines[items[0].Trim()] = items.Length > 1 ? (string.Join("=", items.Skip(1))) : "";
                             }
                         }
                     }
@@ -213,6 +213,8 @@ namespace HDInsightStudio
                     StdErr = ReadError();
                     Busy = false;
                 };
+                thd.RunWorkerCompleted += (s, e) => Busy = false;
+                thd.RunWorkerCompleted += ShowError;
                 thd.RunWorkerAsync();
             }
         }

@@ -1,4 +1,5 @@
 using System;
+using System.ComponentModel;
 using System.IO;
 using System.Linq;
 using System.Text;
@@ -60,6 +61,15 @@ namespace HDInsightStudio
                         return;
                 }
             }
+        }
+
+        /// <summary>
+        /// Shows the error that ended a job's background work.
+        /// </summary>
+        protected void ShowError(object sender, RunWorkerCompletedEventArgs e)
+        {
+            if (e.Error != null)
+                this.ShowMessage(e.Error.Message);
         }
 
         protected string ReadOutput(string encoding = "ASCII")

@@ -133,12 +133,12 @@ namespace HDInsightStudio
             Microsoft.Hadoop.WebHDFS.DirectoryListing list = await hdfs.GetDirectoryStatus(path);
             foreach (var info in list.Files)
             {
-                FileItem item = new FileItem(this, "/" + info.PathSuffix, info.Length, this.hdfs);
+                FileItem item = new FileItem(this, path + info.PathSuffix, info.Length, this.hdfs);
                 Files.Add(item);
             }
             foreach (var info in list.Directories)
             {
-                Children.Add(new FolderItem(this, "/" + info.PathSuffix, this.hdfs));
+                Children.Add(new FolderItem(this, path + info.PathSuffix, this.hdfs));
             }
 
         }
