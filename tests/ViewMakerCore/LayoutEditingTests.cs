@@ -72,12 +72,14 @@ namespace Tests.ViewMakerCore
             var item = root.Add("Item", ViewControlType.TextBox, "Item");
             item.Control.Width = 120;
             item.Control.IsEnabled = "CanEdit";
+            ((ViewMaker.Core.Controls.HeaderViewControl)item.Element).HeaderHeight = 30;
 
             item.ControlType = ViewControlType.ComboBox;
 
             Assert.IsType<ViewMaker.Core.Controls.ComboBoxViewControl>(item.Element);
             Assert.Equal(120, item.Control.Width);
             Assert.Equal("CanEdit", item.Control.IsEnabled);
+            Assert.Equal(30, ((ViewMaker.Core.Controls.HeaderViewControl)item.Element).HeaderHeight);
             Assert.Same(item, item.Element.Item);
             Assert.Equal("Item(ComboBox)", item.Title);
 
@@ -86,6 +88,17 @@ namespace Tests.ViewMakerCore
             panel.SetControl(ViewControlType.StackPanel);
             Assert.Equal("3", ((ViewMaker.Core.Controls.PanelViewControl)panel.Element).ItemMargin);
             Assert.Equal(new[] { ViewControlType.StackPanel, ViewControlType.Grid, ViewControlType.Canvas }, panel.SelectableTypeList);
+        }
+
+        [Fact]
+        public void PathListsAreEmptyWithoutAViewModelType()
+        {
+            var root = new ViewLayoutItem(null, "Root", ViewControlType.Grid);
+            var list = root.Add("List", ViewControlType.ListBox, "List");
+
+            Assert.Empty(list.BindablePathList);
+            Assert.Empty(list.CommandList);
+            Assert.Empty(root.CreateChildBindablePath("List"));
         }
     }
 }

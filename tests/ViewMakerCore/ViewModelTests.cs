@@ -46,6 +46,9 @@ namespace Tests.ViewMakerCore
             seen.Clear();
             vm.Close.Execute(null);
             Assert.Equal(new[] { ViewCommands.BeginCommand, ViewCommands.Close, ViewCommands.EndCommand }, seen.ConvertAll(x => x.Command));
+
+            var unframed = new RelayCommand(x => { throw new InvalidOperationException("unframed"); });
+            Assert.Equal("unframed", Assert.Throws<InvalidOperationException>(() => unframed.Execute(null)).Message);
         }
 
         [Fact]
@@ -110,9 +113,12 @@ namespace Tests.ViewMakerCore
             editor.AddNewCommand.Execute(null);
             editor.SelectedItem = editor.List[1];
             editor.DeleteCommand.Execute(null);
+            editor.AddNewCommand.Execute(null);
+            editor.Key = "Margin";
+            editor.Value = "7";
             editor.OkCommand.Execute(null);
 
-            Assert.Equal(new Dictionary<string, string> { { "Margin", "5" }, { "Padding", "2" } }, dictionary);
+            Assert.Equal(new Dictionary<string, string> { { "Margin", "7" }, { "Padding", "2" } }, dictionary);
         }
     }
 }

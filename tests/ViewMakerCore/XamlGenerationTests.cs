@@ -69,6 +69,7 @@ namespace Tests.ViewMakerCore
             root.Add("Name", ViewControlType.TextBox, "Name");
             var hidden = root.Add("Hidden", ViewControlType.TextBox, "Hidden");
             ((HeaderViewControl)hidden.Element).HeaderPosition = LayoutHeaderPosition.Hidden;
+            ((TextBoxViewControl)hidden.Element).TextAlignment = LayoutHorizontalAlignment.Stretch;
             root.Add("Ok", ViewControlType.Button, "OkCommand");
 
             var panel = Xaml.Of(root);
@@ -81,6 +82,7 @@ namespace Tests.ViewMakerCore
             Assert.Equal("1", left.Child("TextBox").Attr("Grid.Column"));
             Assert.Equal(new[] { "Grid", "TextBox", "Button" }, panel.Elements().Select(x => x.Name.LocalName));
             Assert.Equal("5", panel.Child("TextBox").Attr("Margin"));
+            Assert.Equal("Justify", panel.Child("TextBox").Attr("TextAlignment"));
             Assert.Equal("{Binding Path=OkCommand,Mode=OneWay}", panel.Child("Button").Attr("Command"));
         }
 
@@ -100,9 +102,19 @@ namespace Tests.ViewMakerCore
             var items = canvas.Elements().ToList();
             Assert.Equal(3, items.Count);
             Assert.All(items, x => Assert.Equal("Grid", x.Name.LocalName));
-            Assert.Equal(new[] { "0,0", "400,100", "0,60" }, items.Select(x => x.Attr("Canvas.Left") + "," + x.Attr("Canvas.Top")));
+            Assert.Equal(new[] { "0,0", "400,100", "0,130" }, items.Select(x => x.Attr("Canvas.Left") + "," + x.Attr("Canvas.Top")));
             Assert.Equal("200", items[0].Child("TextBox").Attr("Width"));
-            Assert.Equal(new[] { "700", "130" }, new[] { canvas.Attr("Width"), canvas.Attr("Height") });
+            Assert.Equal(new[] { "700", "160" }, new[] { canvas.Attr("Width"), canvas.Attr("Height") });
+        }
+
+        [Fact]
+        public void UserControlOfAnUnknownTypeGivesOnlyItsHeader()
+        {
+            var root = new ViewLayoutItem(null, "Root", ViewControlType.Grid);
+            var item = root.Add("Part", ViewControlType.UserControl, "Part");
+            ((UserControlViewControl)item.Element).TypeName = "No.Such.View";
+
+            Assert.Equal(new[] { "Label" }, item.CreateXaml(XamlNode.LoadXaml("<Temp/>")).Select(x => x.Name));
         }
 
         [Fact]

@@ -43,7 +43,7 @@ namespace ViewMaker.Core
                     Group = display.GroupName;
                     Order = display.GetOrder() ?? 0;
                 }
-                else if(prop!=null) {
+                else if(prop!=null && DisplayName == null) {
                     DisplayName = prop.Name;
                 }
 
@@ -267,7 +267,7 @@ namespace ViewMaker.Core
             if(attr.ControlType==ViewControlType.UserControl) {
                 var item = new ViewLayoutItem(parent,GenerateName(parent, name), attr.ControlType, name, info);
                 var c = (UserControlViewControl)item.Element;
-                c.TypeName = t.GetCustomAttributes(typeof(ViewAttribute), false).Cast<ViewAttribute>().First().ViewTypeName;
+                c.TypeName = attr.ViewTypeName;
                 if (parent == null) c.HeaderPosition = LayoutHeaderPosition.Hidden;
                 ApplyProp(item, info);
                 return item;

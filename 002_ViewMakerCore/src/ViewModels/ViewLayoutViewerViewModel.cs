@@ -37,7 +37,7 @@ namespace ViewMaker.Core.ViewModels
         public string Code
         {
             get { return _code; }
-            set { _code = value; }
+            set { _code = value; OnPropertyChanged("Code"); }
         }
 
         protected IViewLayoutPersistenceService ViewLayoutPersistence

@@ -20,11 +20,11 @@ namespace ViewMaker.Core.Controls
         {
             var settings = ViewMakerSettings.Instance;
             var panel = CreatePanel(parent, "Canvas");
-            int index = 0, right = 0, bottom = 0;
+            int next = 0, right = 0, bottom = 0;
             foreach (var child in Item.Children)
             {
                 int left = child.Control.CanvasLeft ?? 0;
-                int top = child.Control.CanvasTop ?? index * settings.CanvasVerticalOffset;
+                int top = child.Control.CanvasTop ?? next;
                 foreach (var item in CreateHeaderControl(child, panel))
                 {
                     item.SetAttribute("Canvas.Left", left.ToString());
@@ -33,7 +33,7 @@ namespace ViewMaker.Core.Controls
                 }
                 right = Math.Max(right, left + settings.CanvasHorizontalOffset);
                 bottom = Math.Max(bottom, top + settings.CanvasVerticalOffset);
-                index++;
+                next = top + settings.CanvasVerticalOffset;
             }
             SetBindingAttribute(panel, "DataContext", Item.BindPath, true);
             ApplyBaseProperty(panel);

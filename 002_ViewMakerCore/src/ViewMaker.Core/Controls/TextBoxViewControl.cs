@@ -100,7 +100,7 @@ namespace ViewMaker.Core.Controls {
             }
 
             if (TextAlignment.HasValue)
-                control.SetAttribute(Properties.TextAlignment, TextAlignment.ToString());
+                control.SetAttribute(Properties.TextAlignment, TextAlignment == LayoutHorizontalAlignment.Stretch ? "Justify" : TextAlignment.ToString());
 
             if (!string.IsNullOrEmpty(LostFocusCommand))
                 AddBehavior(control, "LostFocusBehavior", LostFocusCommand);

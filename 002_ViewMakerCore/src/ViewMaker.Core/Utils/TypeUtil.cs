@@ -26,7 +26,7 @@ namespace ViewMaker.Core.Utils
         static string GetTypeString(Type type, bool full)
         {
             var name = full && type.Namespace != null ? type.Namespace + "." + type.Name : type.Name;
-            if (!type.IsGenericType) return name;
+            if (!type.IsGenericType || name.IndexOf('`') < 0) return name;
             return name.Substring(0, name.IndexOf('`')) + "<" + string.Join(",", type.GetGenericArguments().Select(x => GetTypeString(x, full))) + ">";
         }
 

@@ -21,6 +21,8 @@ namespace ViewMaker.Core.Views {
         }
 
         void StatusFooterView_Loaded(object sender, Win.RoutedEventArgs e) {
+            Win.Window.GetWindow(this).MouseDown -= new Input.MouseButtonEventHandler(StatusFooterView_MouseDown);
+            Win.Window.GetWindow(this).KeyDown -= new Input.KeyEventHandler(StatusFooterView_KeyDown);
             Win.Window.GetWindow(this).MouseDown += new Input.MouseButtonEventHandler(StatusFooterView_MouseDown);
             Win.Window.GetWindow(this).KeyDown += new Input.KeyEventHandler(StatusFooterView_KeyDown);
         }

@@ -40,6 +40,7 @@ namespace ViewMaker.Core.Wpf
         private static void SelectionChangedHandler(object sender, SelectionChangedEventArgs e)
         {
             Selector s = e.OriginalSource as Selector;
+            if (s != sender) return;
 
             ICommand command = (ICommand)s.GetValue(CommandProperty);
             if (command != null)

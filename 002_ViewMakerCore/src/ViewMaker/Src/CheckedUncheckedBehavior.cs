@@ -41,6 +41,7 @@ namespace ViewMaker.Core.Wpf
         private static void CheckedUncheckedHandler(object sender, RoutedEventArgs e)
         {
             var t = e.OriginalSource as ToggleButton;
+            if (t != sender) return;
 
             var c = (ICommand) t.GetValue(CommandProperty);
             if (c != null)

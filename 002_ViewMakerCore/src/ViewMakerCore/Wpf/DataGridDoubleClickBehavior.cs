@@ -54,7 +54,7 @@ namespace ViewMaker.Core.Wpf
             var row = sender as DataGridRow;
             var grid = GetParentDataGrid(row);
             var cmd = (ICommand)grid.GetValue(CommandProperty);
-            cmd.Execute(row.Item);
+            if (cmd != null) cmd.Execute(row.Item);
         }
 
         private static DataGrid GetParentDataGrid(DependencyObject obj)

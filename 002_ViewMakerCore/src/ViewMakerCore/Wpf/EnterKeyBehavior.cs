@@ -50,7 +50,7 @@ namespace ViewMaker.Core.Wpf
                 var binding = txt.GetBindingExpression(TextBox.TextProperty);
                 if (binding != null ) binding.UpdateSource();
             }
-            var ele = e.OriginalSource as FrameworkElement;
+            var ele = sender as FrameworkElement;
             var command = (ICommand)ele.GetValue(CommandProperty);
             if (command != null) command.Execute(null);
         }

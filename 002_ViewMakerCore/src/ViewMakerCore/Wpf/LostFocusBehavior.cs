@@ -43,7 +43,7 @@ namespace ViewMaker.Core.Wpf
 
         private static void ElementLostFocusHandler(object sender, RoutedEventArgs e)
         {
-            var element = e.OriginalSource as UIElement;
+            var element = sender as UIElement;
             var command = (ICommand)element.GetValue(CommandProperty);
             if (command != null) command.Execute(null);
         }

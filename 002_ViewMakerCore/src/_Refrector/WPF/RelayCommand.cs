@@ -56,6 +56,7 @@ namespace ViewMaker.Core {
 				if (_vm != null) _vm.OnCommandExecuting(this, parameter);
 				_action(parameter);
 			} catch (Exception e) {
+				if (_vm == null) throw;
 				error = e;
 			} finally {
 				if (_vm != null) _vm.OnCommandExecuted(this, error);

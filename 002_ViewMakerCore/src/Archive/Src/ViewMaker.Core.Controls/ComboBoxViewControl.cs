@@ -79,7 +79,7 @@ namespace ViewMaker.Core.Controls
         public class Properties : ListViewControl.Properties
         {
             public const string IsEditable = "IsEditable";
-            public const string EnableSetNullByDel = "EnableSetNullByDelKey";
+            public const string EnableSetNullByDel = "EnableSetNullByDel";
         }
     }
 }

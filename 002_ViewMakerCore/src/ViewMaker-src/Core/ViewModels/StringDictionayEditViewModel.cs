@@ -141,7 +141,7 @@ namespace ViewMaker.Core.ViewModels
             originalList.Clear();
             foreach (StringDictionayEditItem item in List) {
                 if (!string.IsNullOrEmpty(item.Key))
-                    originalList.Add(item.Key, item.Value);
+                    originalList[item.Key] = item.Value;
             }
             ExecuteViewCommand(ViewCommands.Close);
         }

@@ -38,6 +38,12 @@ namespace ViewMaker.Core.Wpf
                 this.ViewModel.ViewCommandNotified += new EventHandler<ViewCommandEventArgs>(viewModel_ViewCommandNotified);
 
             content.Unloaded += (sender, e) => { this.Detach(); };
+            content.Loaded += (sender, e) =>
+            {
+                this.Detach();
+                if (this.ViewModel != null)
+                    this.ViewModel.ViewCommandNotified += new EventHandler<ViewCommandEventArgs>(viewModel_ViewCommandNotified);
+            };
         }
 
         public void Detach()

@@ -286,9 +286,9 @@ namespace ViewMaker.Core {
 			if (BindablePathList == null) return null;
 			var childBindablePath = new ObservableCollection<string>();
 			var path = new List<string>();
-			Type type = GetProperyType(this.Parent.GetBindingType(), childPath);
+			Type type = GetProperyType(this.Parent != null ? this.Parent.GetBindingType() : GetBindingType(), childPath);
 			type = GetBindingType(type);
-			if (IsListedType(type))
+			if (type != null && IsListedType(type))
 				MakeBindablePath(path, type, isData : (ControlType != ViewControlType.Button));
 			path.OrderBy(x => x).ToList().ForEach(x => childBindablePath.Add(x));
 			return childBindablePath;
@@ -391,8 +391,8 @@ namespace ViewMaker.Core {
 			var bindpath = this.Parent.BindPath;
 			this.Parent.Children.Remove(this);
 			this.Parent.AddAfter(this);
-			if (!string.IsNullOrEmpty(bindpath) && !string.IsNullOrEmpty(BindPath)) {
-				BindPath = bindpath + "." + BindPath;
+			if (!string.IsNullOrEmpty(bindpath) && BindPath != null) {
+				BindPath = BindPath == "" ? bindpath : bindpath + "." + BindPath;
 			}
 		}
 
@@ -504,6 +504,7 @@ namespace ViewMaker.Core {
 		}
 
 		private Type GetBindingType(Type t) {
+			if (t == null) return null;
 			if (t.IsArray) t = t.GetElementType();
 			if (t.IsGenericType && (
 				t.GetGenericTypeDefinition() == typeof(IList<>) ||
@@ -518,6 +519,7 @@ namespace ViewMaker.Core {
 		}
 
 		private void MakeBindablePath(List<string> bindablePath, Type type, string parentPath = null, int deep = 0, bool isData = true) {
+			if (type == null) return;
 			var properties = type.GetProperties();
 			foreach (var prop in properties) {
 				if (!IsListedType(prop.DeclaringType)) continue;

@@ -184,6 +184,8 @@ namespace ViewMaker.Core.Controls
                 HeaderPosition = target.HeaderPosition;
                 if (target.HeaderWidth.HasValue)
                     HeaderWidth = target.HeaderWidth;
+                if (target.HeaderHeight.HasValue)
+                    HeaderHeight = target.HeaderHeight;
                 if (target.HeaderHorizontalContentAlignment.HasValue)
                     HeaderHorizontalContentAlignment = target.HeaderHorizontalContentAlignment;
                 if (target.HeaderVerticalAlignment.HasValue)

@@ -316,7 +316,7 @@ namespace ViewMaker.Core.ViewModels
 
         internal void RemoveItemAction()
         {
-            if (CurrentItem.IsRootElement) return;
+            if (CurrentItem == null || CurrentItem.IsRootElement) return;
             var next = CurrentItem.Parent;
             if (CurrentItem.Parent.Children.Count != 1)
             {
@@ -353,6 +353,7 @@ namespace ViewMaker.Core.ViewModels
             if (Root.Count == 0) return;
             var service = ServiceLocator.GetService<IViewLayoutPersistenceService>();
             service.Save(Root[0], service.GetDefaultLayoutName(this.ViewModelType));
+            orignailLayoutData = SerializeLayoutData();
             InfoText = "Saved";
         }
 

@@ -76,7 +76,7 @@ namespace ViewMaker.Core.Controls
 			style.SetAttribute("TargetType", targetElement);
 			XamlNode setter = style.AddElement("Setter");
 			setter.SetAttribute("Property", "TextAlignment");
-			setter.SetAttribute("Value", TextAlignment.ToString());
+			setter.SetAttribute("Value", TextAlignment == LayoutHorizontalAlignment.Stretch ? "Justify" : TextAlignment.ToString());
 		}
 		
 		public class Properties : DataGridColumnViewElement.Properties

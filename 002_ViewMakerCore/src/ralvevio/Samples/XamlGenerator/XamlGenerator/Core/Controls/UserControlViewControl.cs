@@ -46,6 +46,7 @@ namespace ViewMaker.Core.Controls
 				cc.SetAttribute("VerticalContentAlignment", LayoutVerticalAlignment.Stretch.ToString());
 				
 				Type t = Type.GetType(TypeName);
+				if (t == null) return results;
 
 				XamlNode ucn = cc.ParseElement(string.Format("<{0}:{1} xmlns:{0}=\"clr-namespace:{2};assembly={3}\"/>", "uc", t.Name, t.Namespace, t.Assembly.FullName.Split(',')[0]));
 				cc.AppendChild(ucn);

@@ -46,6 +46,7 @@ namespace ViewMaker.Core.ViewModels
 			                     	}
 			                     	catch (Exception ex) {
 			                     		this.ShowMessage(ex.Message, "Error");
+			                     		return;
 			                     	}
 			                     	ExecuteViewCommand(ViewCommands.Close, null);
 			                     });
