@@ -219,69 +219,69 @@ public class MapReduceStudio : HDInsightStudio.JobViewModelBase
     {
         if (this.MapJob != null || this.ReduceJob != null)
         {
-            System.ComponentModel.BackgroundWorker wk = new System.ComponentModel.BackgroundWorker();
-            wk.DoWork += (s, e) =>
+            System.ComponentModel.BackgroundWorker worker = new System.ComponentModel.BackgroundWorker();
+            worker.DoWork += (s, e) =>
             {
                 try
                 {
                     this.Busy = true;
-                    string _map = null;
-                    string _combiner = null;
-                    string _red = null;
-                    string _full_mapjob = null;                    
-                    string _full_combinerjob = null;                    
-                    string _full_reducejob = null;
+                    string mapper = null;
+                    string combiner = null;
+                    string reducer = null;
+                    string mapperPath = null;                    
+                    string combinerPath = null;                    
+                    string reducerPath = null;
 
                     if (this.MapJob != null)
                     {
-                        _full_mapjob = this.HomeFolder + "/temp/" + System.IO.Path.GetFileName(this.MapJob.Filename);
-                        _map = System.IO.Path.GetFileName(this.MapJob.Filename);
+                        mapperPath = this.HomeFolder + "/temp/" + System.IO.Path.GetFileName(this.MapJob.Filename);
+                        mapper = System.IO.Path.GetFileName(this.MapJob.Filename);
                     }
                     if (this.CombinerJob != null)
                     {
-                       _full_combinerjob = this.HomeFolder + "/temp/" + System.IO.Path.GetFileName(this.CombinerJob.Filename);
-                       _combiner = System.IO.Path.GetFileName(this.CombinerJob.Filename);
+                       combinerPath = this.HomeFolder + "/temp/" + System.IO.Path.GetFileName(this.CombinerJob.Filename);
+                       combiner = System.IO.Path.GetFileName(this.CombinerJob.Filename);
                     }
                     if (this.ReduceJob != null)
                     {
-                        _full_reducejob = this.HomeFolder + "/temp/" + System.IO.Path.GetFileName(this.ReduceJob.Filename);
-                        _red = System.IO.Path.GetFileName(this.ReduceJob.Filename);
+                        reducerPath = this.HomeFolder + "/temp/" + System.IO.Path.GetFileName(this.ReduceJob.Filename);
+                        reducer = System.IO.Path.GetFileName(this.ReduceJob.Filename);
                     }
                     // a missing output folder (the job's first run) has nothing to delete
                     var dir = Config.HdfsClient.GetDirectoryStatus(this.Output).ContinueWith(t => t.IsFaulted ? null : t.Result).WaitForResult();
                     if (dir != null && dir.Entries.Count() > 0)
                     {
-                        var output_folder = this.Output;
-                        if (output_folder.EndsWith("/"))
-                            output_folder = output_folder.Substring(0, output_folder.Length - 1);
+                        var outputFolder = this.Output;
+                        if (outputFolder.EndsWith("/"))
+                            outputFolder = outputFolder.Substring(0, outputFolder.Length - 1);
 
-                        Config.HdfsClient.DeleteDirectory(output_folder, true).Wait();
+                        Config.HdfsClient.DeleteDirectory(outputFolder, true).Wait();
                     }
-                    var job_message = new Microsoft.Hadoop.Client.StreamingMapReduceJobCreateParameters()
+                    var jobParameters = new Microsoft.Hadoop.Client.StreamingMapReduceJobCreateParameters()
                     {
                         JobName = "MapReduce Studio",
                         StatusFolder = this.Status,  
                         Input = this.Input,
                         Output = this.Output,
-                        Reducer = _red,
-                        Mapper = _map,
-                        Combiner = _combiner
+                        Reducer = reducer,
+                        Mapper = mapper,
+                        Combiner = combiner
                     };
 
-                    if (_full_mapjob != null)
+                    if (mapperPath != null)
                     {
-                        job_message.Files.Add(_full_mapjob);                        
-                        Config.HdfsClient.CreateFile(this.MapJob.Filename, _full_mapjob).Wait();                        
+                        jobParameters.Files.Add(mapperPath);                        
+                        Config.HdfsClient.CreateFile(this.MapJob.Filename, mapperPath).Wait();                        
                     }
-                    if (_full_combinerjob != null)
+                    if (combinerPath != null)
                     {
-                        job_message.Files.Add(_full_combinerjob);
-                        Config.HdfsClient.CreateFile(this.CombinerJob.Filename, _full_combinerjob).Wait();
+                        jobParameters.Files.Add(combinerPath);
+                        Config.HdfsClient.CreateFile(this.CombinerJob.Filename, combinerPath).Wait();
                     }
-                    if(_full_reducejob != null)
+                    if(reducerPath != null)
                     {
-                        job_message.Files.Add(_full_reducejob);                       
-                        Config.HdfsClient.CreateFile(this.ReduceJob.Filename, _full_reducejob).Wait();                       
+                        jobParameters.Files.Add(reducerPath);                       
+                        Config.HdfsClient.CreateFile(this.ReduceJob.Filename, reducerPath).Wait();                       
                     }
                     if (!string.IsNullOrEmpty(this.Files))
                     {
@@ -294,7 +294,7 @@ public class MapReduceStudio : HDInsightStudio.JobViewModelBase
                                 if (this.CopyFiles)
                                     Config.HdfsClient.CreateFile(item, output).Wait();                                
                                                                 
-                                job_message.Files.Add(output);  
+                                jobParameters.Files.Add(output);  
                             }
                         }
                     }
@@ -304,7 +304,7 @@ public class MapReduceStudio : HDInsightStudio.JobViewModelBase
                         {
                             if (!string.IsNullOrEmpty(item))
                             {
-                                job_message.Arguments.Add(item);
+                                jobParameters.Arguments.Add(item);
                             }
                         }
                     }
@@ -315,11 +315,11 @@ public class MapReduceStudio : HDInsightStudio.JobViewModelBase
                             string[] val = item.Split('=');
                             if (!string.IsNullOrEmpty(item))
                             {
-                                job_message.Defines[val[0].Trim()] = val.Length > 1 ? string.Join("=", val.Skip(1)) : "";
+                                jobParameters.Defines[val[0].Trim()] = val.Length > 1 ? string.Join("=", val.Skip(1)) : "";
                             }
                         }
                     }
-                    var jobResults = Config.JobClient.CreateStreamingJob(job_message);
+                    var jobResults = Config.JobClient.CreateStreamingJob(jobParameters);
 
                     this.WaitForJobCompletion(jobResults, ProgressProc, 3000);
 
@@ -330,8 +330,8 @@ public class MapReduceStudio : HDInsightStudio.JobViewModelBase
                     this.Busy = false;
                 }
             };
-            wk.RunWorkerCompleted += ShowError;
-            wk.RunWorkerAsync();
+            worker.RunWorkerCompleted += ShowError;
+            worker.RunWorkerAsync();
         }
     }
     bool ProgressProc(Microsoft.Hadoop.Client.JobDetails job)
@@ -372,7 +372,7 @@ public class MapReduceStudio : HDInsightStudio.JobViewModelBase
     }
     protected override void Save()
     {
-        var control = 
+        var json = 
             new Newtonsoft.Json.Linq.JObject(
                 new Newtonsoft.Json.Linq.JProperty("Type", this.GetType().Name),  
                 new Newtonsoft.Json.Linq.JProperty("MapJob", this.MapJob != null ? this.MapJob.Filename : null),
@@ -383,30 +383,30 @@ public class MapReduceStudio : HDInsightStudio.JobViewModelBase
                 new Newtonsoft.Json.Linq.JProperty("Defines", this.Defines),                
                 new Newtonsoft.Json.Linq.JProperty("Files", this.Files),
                 new Newtonsoft.Json.Linq.JProperty("CopyFiles", this.CopyFiles));
-        this.SaveData(control);
+        this.SaveData(json);
     }
 
     protected override void Load()
     {
-        var control = this.LoadData();
-        if (control == null)
+        var json = this.LoadData();
+        if (json == null)
             return;
-        if ((string)control.Property("Type").Value != this.GetType().Name)
+        if ((string)json.Property("Type").Value != this.GetType().Name)
         {
-            this.ShowMessage("Invalid selected file. " + control.Property("Type").Value, "Message");
+            this.ShowMessage("Invalid selected file. " + json.Property("Type").Value, "Message");
             return;
         }
-        var mapJob = (string)control.Property("MapJob").Value;
-        var reduceJob = (string)control.Property("ReduceJob").Value;
-        var combinerJob = (string)control.Property("CombinerJob").Value;
+        var mapJob = (string)json.Property("MapJob").Value;
+        var reduceJob = (string)json.Property("ReduceJob").Value;
+        var combinerJob = (string)json.Property("CombinerJob").Value;
         this.MapJob = mapJob != null ? new MapReduceJobItem(mapJob) : null;
         this.ReduceJob = reduceJob != null ? new MapReduceJobItem(reduceJob) : null;
         this.CombinerJob = combinerJob != null ? new MapReduceJobItem(combinerJob) : null;
-        this.Input = (string)control.Property("Input").Value;
-        this.Arguments = (string)control.Property("Arguments").Value;
-        this.Defines = (string)control.Property("Defines").Value;        
-        this.Files = (string)control.Property("Files").Value;
-        this.CopyFiles = (bool)control.Property("CopyFiles").Value;
+        this.Input = (string)json.Property("Input").Value;
+        this.Arguments = (string)json.Property("Arguments").Value;
+        this.Defines = (string)json.Property("Defines").Value;        
+        this.Files = (string)json.Property("Files").Value;
+        this.CopyFiles = (bool)json.Property("CopyFiles").Value;
     }
     
 }

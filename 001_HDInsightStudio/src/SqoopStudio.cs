@@ -67,19 +67,19 @@ namespace HDInsightStudio
         {
             if (!string.IsNullOrWhiteSpace(this.InputCommand))
             {
-                System.ComponentModel.BackgroundWorker wk = new System.ComponentModel.BackgroundWorker();
-                wk.DoWork += (s, e) =>
+                System.ComponentModel.BackgroundWorker worker = new System.ComponentModel.BackgroundWorker();
+                worker.DoWork += (s, e) =>
                 {
                     try
                     {
                         this.Busy = true;
-                        var job_message = new Microsoft.Hadoop.Client.SqoopJobCreateParameters()
+                        var jobParameters = new Microsoft.Hadoop.Client.SqoopJobCreateParameters()
                         {
                             Command = this.InputCommand,
                             StatusFolder = this.Status
                         };
                        
-                        var jobResults = Config.JobClient.CreateSqoopJobAsync(job_message).WaitForResult();                        
+                        var jobResults = Config.JobClient.CreateSqoopJobAsync(jobParameters).WaitForResult();                        
                         
                         this.WaitForJobCompletion(jobResults, ProgressProc, 3000);
 
@@ -90,8 +90,8 @@ namespace HDInsightStudio
                         this.Busy = false;
                     }
                 };
-                wk.RunWorkerCompleted += ShowError;
-                wk.RunWorkerAsync();
+                worker.RunWorkerCompleted += ShowError;
+                worker.RunWorkerAsync();
             }
         }
         bool ProgressProc(Microsoft.Hadoop.Client.JobDetails job)
@@ -101,24 +101,24 @@ namespace HDInsightStudio
         }
         protected override void Save()
         {
-            var control =
+            var json =
                 new Newtonsoft.Json.Linq.JObject(
                     new Newtonsoft.Json.Linq.JProperty("Type", this.GetType().Name),                    
                     new Newtonsoft.Json.Linq.JProperty("InputCommand", this.InputCommand));
-            this.SaveData(control);
+            this.SaveData(json);
         }
 
         protected override void Load()
         {
-            var control = this.LoadData();
-            if (control == null)
+            var json = this.LoadData();
+            if (json == null)
                 return;
-            if ((string)control.Property("Type").Value != this.GetType().Name)
+            if ((string)json.Property("Type").Value != this.GetType().Name)
             {
-                this.ShowMessage("Invalid selected file. " + control.Property("Type").Value, "Message");
+                this.ShowMessage("Invalid selected file. " + json.Property("Type").Value, "Message");
                 return;
             }
-            this.InputCommand = (string)control.Property("InputCommand").Value;            
+            this.InputCommand = (string)json.Property("InputCommand").Value;            
         }
     }
 

@@ -120,14 +120,14 @@ namespace HDInsightStudio
         private FileItem _currentItem;
         public FileItem CurrentItem { get { return _currentItem; } set { _currentItem = value; OnPropertyChanged("CurrentItem"); } }
 
-        private bool GetFolderStatusExecuted;
+        private bool _folderStatusRead;
 
         public async void GetFolderStatus(bool force = false)
         {
-            if (GetFolderStatusExecuted && !force) return;
+            if (_folderStatusRead && !force) return;
             Files.Clear();
             Children.Clear();
-            GetFolderStatusExecuted = true;
+            _folderStatusRead = true;
 
             string path = Path == "/" ? "/" : Path + "/";
             Microsoft.Hadoop.WebHDFS.DirectoryListing list = await hdfs.GetDirectoryStatus(path);
