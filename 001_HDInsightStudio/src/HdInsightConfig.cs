@@ -70,15 +70,11 @@ namespace HDInsightStudio
 
         public void Setup()
         {
-            string subscriptionId = SubscriptionID;
-            string friendlyName = CertFriendlyName;
-            string cluster = ClusterName;
-
             X509Store store = new X509Store();
             store.Open(OpenFlags.ReadOnly);
-            X509Certificate2 cert = store.Certificates.Cast<X509Certificate2>().First(item => item.FriendlyName == friendlyName);
-            JobSubmissionCertificateCredential c = new JobSubmissionCertificateCredential(new Guid(subscriptionId), cert, cluster);
-            JobClient = JobSubmissionClientFactory.Connect(c);
+            X509Certificate2 cert = store.Certificates.Cast<X509Certificate2>().First(item => item.FriendlyName == CertFriendlyName);
+            JobSubmissionCertificateCredential credential = new JobSubmissionCertificateCredential(new Guid(SubscriptionID), cert, ClusterName);
+            JobClient = JobSubmissionClientFactory.Connect(credential);
 
 
             var storage = new BlobStorageAdapter(AsvAccount, AsvKey, AsvContainer, true);

@@ -60,14 +60,14 @@ namespace HDInsightStudio
 
         void GenerateContent(object arg)
         {
-            FolderItem fileItem = arg as FolderItem;
-            if (fileItem != null)
+            FolderItem folderItem = arg as FolderItem;
+            if (folderItem != null)
             {
-                fileItem.GetFolderStatus();
-                fileItem.IsExpanded = true;
-                this.Files = fileItem.Files;
+                folderItem.GetFolderStatus();
+                folderItem.IsExpanded = true;
+                this.Files = folderItem.Files;
             }
-            CurrentItem = fileItem;
+            CurrentItem = folderItem;
         }
 
         public ICommand ConnectCommand
@@ -107,15 +107,15 @@ namespace HDInsightStudio
             {
                 using (HttpResponseMessage responseMsg = await Config.HdfsClient.OpenFile(itemPath))
                 {
-                    using (Stream filestream = await responseMsg.Content.ReadAsStreamAsync())
+                    using (Stream responseStream = await responseMsg.Content.ReadAsStreamAsync())
                     {
-                        byte[] filebytes = new byte[1048576];
+                        byte[] buffer = new byte[1048576];
                         while (true)
                         {
-                            int readLength = await filestream.ReadAsync(filebytes, 0, filebytes.Length);
+                            int readLength = await responseStream.ReadAsync(buffer, 0, buffer.Length);
                             if (readLength <= 0)
                                 break;
-                            await fileStream.WriteAsync(filebytes, 0, readLength);
+                            await fileStream.WriteAsync(buffer, 0, readLength);
                         }
                     }
                 }
@@ -162,13 +162,13 @@ namespace HDInsightStudio
 
         void DeleteFolderItem()
         {
-            var targetObject = CurrentItem;
+            var folderItem = CurrentItem;
             BackgroundWorker bw = new BackgroundWorker();
             if (CurrentItem != null)
             {
                 bw.DoWork += delegate(object sender, DoWorkEventArgs e)
                 {
-                    Config.HdfsClient.DeleteDirectory(targetObject.Path, true).Wait();
+                    Config.HdfsClient.DeleteDirectory(folderItem.Path, true).Wait();
                 };
                 bw.RunWorkerCompleted += delegate(object sender, RunWorkerCompletedEventArgs e)
                 {
@@ -177,7 +177,7 @@ namespace HDInsightStudio
                         this.ShowMessage(e.Error.Message);
                         return;
                     }
-                    ((FolderItem)targetObject.Parent).Children.Remove(targetObject);
+                    folderItem.Parent.Children.Remove(folderItem);
                 }; 
                 bw.RunWorkerAsync();
             }
@@ -235,22 +235,22 @@ namespace HDInsightStudio
         {
             if (CurrentItem!=null&&CurrentItem.CurrentItem != null)
             {
-                using (MemoryStream fileStream = new MemoryStream())
+                using (MemoryStream memoryStream = new MemoryStream())
                 {
                     using (HttpResponseMessage responseMsg = await Config.HdfsClient.OpenFile(CurrentItem.CurrentItem.Path,0,2000000))
                     {
-                        using (Stream filestream = await responseMsg.Content.ReadAsStreamAsync())
+                        using (Stream responseStream = await responseMsg.Content.ReadAsStreamAsync())
                         {
-                            byte[] filebytes = new byte[1048576];
+                            byte[] buffer = new byte[1048576];
                             while (true)
                             {
-                                int readLength = await filestream.ReadAsync(filebytes, 0, filebytes.Length);
+                                int readLength = await responseStream.ReadAsync(buffer, 0, buffer.Length);
                                 if (readLength <= 0)
                                     break;
-                                fileStream.Write(filebytes, 0, readLength);
+                                memoryStream.Write(buffer, 0, readLength);
                             }
                             Encoding encoding = Encoding.GetEncoding(ContentEncoding ?? "ASCII");
-                            byte[] content = fileStream.ToArray();
+                            byte[] content = memoryStream.ToArray();
                             int i = 0;
                             for (; i < content.Length; i++)
                             {

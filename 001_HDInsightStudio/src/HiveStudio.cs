@@ -53,7 +53,7 @@ namespace HDInsightStudio
             set
             {
                 _inputCommand = value;
-                OnPropertyChanged(new string[] { "InputCommand" });
+                OnPropertyChanged("InputCommand");
             }
         }
 
@@ -79,7 +79,7 @@ namespace HDInsightStudio
             set
             {
                 _output = value;
-                OnPropertyChanged(new string[] { "Output" });
+                OnPropertyChanged("Output");
             }
         }
 
@@ -139,25 +139,25 @@ namespace HDInsightStudio
         {
             if (!string.IsNullOrWhiteSpace(InputCommand))
             {
-                var thd = new BackgroundWorker();
-                thd.DoWork += (s, e) =>
+                var worker = new BackgroundWorker();
+                worker.DoWork += (s, e) =>
                 {
                     Busy = true;
-                    var mapReduceJobCreateParameters = new HiveJobCreateParameters()
+                    var hiveJobCreateParameters = new HiveJobCreateParameters()
                     {
                         Query = InputCommand,
                         StatusFolder = Status,
                     };
-                    var wait = Config.JobClient.CreateHiveJobAsync(mapReduceJobCreateParameters).WaitForResult();
+                    var results = Config.JobClient.CreateHiveJobAsync(hiveJobCreateParameters).WaitForResult();
 
-                    this.WaitForJobCompletion(wait, ProgressProc, 3000);
+                    this.WaitForJobCompletion(results, ProgressProc, 3000);
 
                     Output = ReadOutput();
                     Busy = false;
                 };
-                thd.RunWorkerCompleted += (s, e) => Busy = false;
-                thd.RunWorkerCompleted += ShowError;
-                thd.RunWorkerAsync();
+                worker.RunWorkerCompleted += (s, e) => Busy = false;
+                worker.RunWorkerCompleted += ShowError;
+                worker.RunWorkerAsync();
             }
         }
 

@@ -54,7 +54,7 @@ namespace HDInsightStudio
             set
             {
                 _JarFile = value;
-                OnPropertyChanged(new string[] { "JarFile" });
+                OnPropertyChanged("JarFile");
             }
         }
 
@@ -71,7 +71,7 @@ namespace HDInsightStudio
             set
             {
                 _ClassName = value;
-                OnPropertyChanged(new string[] { "ClassName" });
+                OnPropertyChanged("ClassName");
             }
         }
 
@@ -88,7 +88,7 @@ namespace HDInsightStudio
             set
             {
                 _Arguments = value;
-                OnPropertyChanged(new string[] { "Arguments" });
+                OnPropertyChanged("Arguments");
             }
         }
 
@@ -109,7 +109,7 @@ namespace HDInsightStudio
             set
             {
                 _Defines = value;
-                OnPropertyChanged(new string[] { "Defines" });
+                OnPropertyChanged("Defines");
             }
         }
 
@@ -162,7 +162,7 @@ namespace HDInsightStudio
             set
             {
                 _StdErr = value;
-                OnPropertyChanged(new string[] { "StdErr" });
+                OnPropertyChanged("StdErr");
             }
         }
 
@@ -174,8 +174,8 @@ namespace HDInsightStudio
             StdErr = "";
             if (!string.IsNullOrEmpty(JarFile) && !string.IsNullOrEmpty(ClassName))
             {
-                var thd = new BackgroundWorker();
-                thd.DoWork += (s, e) =>
+                var worker = new BackgroundWorker();
+                worker.DoWork += (s, e) =>
                 {
                     Busy = true;
                     var mapReduceJobCreateParameters = new MapReduceJobCreateParameters()
@@ -213,9 +213,9 @@ namespace HDInsightStudio
                     StdErr = ReadError();
                     Busy = false;
                 };
-                thd.RunWorkerCompleted += (s, e) => Busy = false;
-                thd.RunWorkerCompleted += ShowError;
-                thd.RunWorkerAsync();
+                worker.RunWorkerCompleted += (s, e) => Busy = false;
+                worker.RunWorkerCompleted += ShowError;
+                worker.RunWorkerAsync();
             }
         }
 
