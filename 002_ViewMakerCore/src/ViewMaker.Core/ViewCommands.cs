@@ -1,15 +1,3 @@
-using Sys = System;
-using Win = System.Windows;
-using Cnt = System.Windows.Controls;
-using Doc = System.Windows.Documents;
-using Input = System.Windows.Input;
-using Media = System.Windows.Media;
-using Imaging = System.Windows.Media.Imaging;
-using Col = System.Collections.Generic;
-using Linq = System.Linq;
-using Txt = System.Text;
-using Obs = System.Collections.ObjectModel;
-using Img = System.Windows.Controls.Image;
 
 namespace ViewMaker.Core {
     /// <summary>

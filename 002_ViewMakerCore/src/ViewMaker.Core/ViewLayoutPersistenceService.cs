@@ -1,22 +1,17 @@
 using System;
-using Sys = System;
-using Win = System.Windows;
-using Col = System.Collections.Generic;
-using Linq = System.Linq;
-using Txt = System.Text;
-using Obs = System.Collections.ObjectModel;
 using System.Xml;
 using System.Xml.Serialization;
 using System.IO;
+using System.Collections.Generic;
 
 namespace ViewMaker.Core {
     public abstract class ViewLayoutPersistenceService : IViewLayoutPersistenceService {
-        public abstract string GetDefaultLayoutName(Sys.Type vmType);
+        public abstract string GetDefaultLayoutName(Type vmType);
         public abstract void Save(ViewLayoutItem layout, string name);
         public abstract ViewLayoutItem Load(string name);
         public abstract void Delete(string name);
         public abstract bool Exists(string name);
-        public abstract Col.List<string> ListData();
+        public abstract List<string> ListData();
 
         public ViewLayoutItem Deserialize(Stream st) {
             var xml = new XmlSerializer(typeof(ViewLayoutItem));

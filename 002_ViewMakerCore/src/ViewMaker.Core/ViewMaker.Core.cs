@@ -3,22 +3,14 @@ using System.ComponentModel.Composition.Hosting;
 using System.ComponentModel.Composition.Primitives;
 using System.Reflection;
 using System.Collections.Generic;
-using Sys = System;
-using Win = System.Windows;
-using Doc = System.Windows.Documents;
-using Col = System.Collections.Generic;
-using Linq = System.Linq;
-using Txt = System.Text;
-using Obs = System.Collections.ObjectModel;
-using Img = System.Windows.Controls.Image;
 
 namespace ViewMaker.Core {
-    [Sys.Serializable]
+    [Serializable]
     public class ShowMessageViewCommandInfo {
         string m_Title;
         string m_Message;
         MessageBoxStyle m_Style;
-        Sys.Nullable<bool> m_Result;
+        bool? m_Result;
         public string Title {
             get { return m_Title; }
             set { m_Title = value; }
@@ -31,7 +23,7 @@ namespace ViewMaker.Core {
             get { return m_Style; }
             set { m_Style = value; }
         }
-        public Sys.Nullable<bool> Result {
+        public bool? Result {
             get { return m_Result; }
             set { m_Result = value; }
         }

@@ -1,19 +1,6 @@
 using System;
-using Sys = System;
-using Win = System.Windows;
-using Cnt = System.Windows.Controls;
-using Doc = System.Windows.Documents;
-using Input = System.Windows.Input;
-using Media = System.Windows.Media;
-using Imaging = System.Windows.Media.Imaging;
-using Col = System.Collections.Generic;
-using Linq = System.Linq;
-using Txt = System.Text;
-using Obs = System.Collections.ObjectModel;
-using Img = System.Windows.Controls.Image;
-using Conf = System.Configuration;
 using System.Collections.Generic;
-using N = System.Linq.Enumerable;
+using System.Linq;
 
 namespace ViewMaker.Core.Controls {
     public class DataGridCheckBoxColumnViewElement : DataGridColumnViewElement {
@@ -21,7 +8,7 @@ namespace ViewMaker.Core.Controls {
             public const string IsThreeState = "IsThreeState";
         }
 
-        public Sys.Nullable<bool> IsThreeState { get; set; }
+        public bool? IsThreeState { get; set; }
 
         public DataGridCheckBoxColumnViewElement()
             : base() {

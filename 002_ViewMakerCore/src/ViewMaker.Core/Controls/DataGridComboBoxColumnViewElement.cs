@@ -1,22 +1,9 @@
 using System;
-using Sys = System;
-using Win = System.Windows;
-using Cnt = System.Windows.Controls;
-using Doc = System.Windows.Documents;
-using Input = System.Windows.Input;
-using Media = System.Windows.Media;
-using Imaging = System.Windows.Media.Imaging;
-using Col = System.Collections.Generic;
-using Linq = System.Linq;
-using Txt = System.Text;
-using Obs = System.Collections.ObjectModel;
-using Img = System.Windows.Controls.Image;
-using Conf = System.Configuration;
 using System.ComponentModel;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
-using N = System.Linq.Enumerable;
 using System.Xml.Serialization;
+using System.Linq;
 
 namespace ViewMaker.Core.Controls {
     public class DataGridComboBoxColumnViewElement : DataGridColumnViewElement {

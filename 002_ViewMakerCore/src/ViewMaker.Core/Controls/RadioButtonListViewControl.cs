@@ -1,20 +1,7 @@
 using System;
-using Sys = System;
-using Win = System.Windows;
-using Cnt = System.Windows.Controls;
-using Doc = System.Windows.Documents;
-using Input = System.Windows.Input;
-using Media = System.Windows.Media;
-using Imaging = System.Windows.Media.Imaging;
-using Col = System.Collections.Generic;
-using Linq = System.Linq;
-using Txt = System.Text;
-using Obs = System.Collections.ObjectModel;
-using Img = System.Windows.Controls.Image;
-using Conf = System.Configuration;
 using System.ComponentModel.DataAnnotations;
 using System.Collections.Generic;
-using N = System.Linq.Enumerable;
+using System.Linq;
 
 namespace ViewMaker.Core.Controls {
     public class RadioButtonListViewControl : ListBoxViewControl {
@@ -74,7 +61,7 @@ namespace ViewMaker.Core.Controls {
 
         public override List<XamlNode> CreateXaml(XamlNode parent) {
             var ret = base.CreateXaml(parent);
-            var control = N.FirstOrDefault(ret, x => x.Name == "ListBox");
+            var control = ret.FirstOrDefault(x => x.Name == "ListBox");
             if (control != null) {
                 control.SetAttribute("IsTabStop", "False");
                 if (!AdditionalProperty.ContainsKey("BorderThickness"))

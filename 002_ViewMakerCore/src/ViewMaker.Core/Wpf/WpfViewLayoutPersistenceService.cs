@@ -1,27 +1,16 @@
 using System;
-using Sys = System;
-using Win = System.Windows;
-using Cnt = System.Windows.Controls;
-using Doc = System.Windows.Documents;
-using Input = System.Windows.Input;
-using Media = System.Windows.Media;
-using Imaging = System.Windows.Media.Imaging;
-using Col = System.Collections.Generic;
-using Linq = System.Linq;
-using Txt = System.Text;
-using Obs = System.Collections.ObjectModel;
-using Img = System.Windows.Controls.Image;
 using ViewMaker.Core.Utils;
 using System.ComponentModel.Composition;
 using System.Xml;
 using System.Xml.Serialization;
 using System.Windows;
 using System.IO;
+using System.Collections.Generic;
 
 namespace ViewMaker.Core.Wpf {
     [Export(typeof(IViewLayoutPersistenceService))]
     public class WpfViewLayoutPersistenceService : ViewLayoutPersistenceService {
-        public override string GetDefaultLayoutName(Sys.Type vmType) {
+        public override string GetDefaultLayoutName(Type vmType) {
             return TypeUtil.GetFullTypeString(vmType)
                 .Replace("<", "[")
                 .Replace(">", "]") + ".xml";
@@ -55,8 +44,8 @@ namespace ViewMaker.Core.Wpf {
         /// <summary>
         /// The layout files in the folder where Save writes them: the XML files whose root is a ViewLayoutItem.
         /// </summary>
-        public override Col.List<string> ListData() {
-            var list = new Col.List<string>();
+        public override List<string> ListData() {
+            var list = new List<string>();
             foreach (var file in Directory.GetFiles(".", "*.xml")) {
                 try {
                     using (var reader = XmlReader.Create(file, new XmlReaderSettings { DtdProcessing = DtdProcessing.Prohibit, XmlResolver = null }))
