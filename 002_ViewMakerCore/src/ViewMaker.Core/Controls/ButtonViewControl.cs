@@ -33,7 +33,7 @@ namespace ViewMaker.Core.Controls
 			{
 				button.InnerText = Item.Caption;
 			}
-			SetBindingAttribute(button, CommandGroup, Item.BindPath, true);
+			SetBindingAttribute(button, "Command", Item.BindPath, true);
 			
 			ApplyBaseProperty(button);
 			

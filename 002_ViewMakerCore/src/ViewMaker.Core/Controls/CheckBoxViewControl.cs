@@ -19,7 +19,7 @@ namespace ViewMaker.Core.Controls
         [ViewProperty("ItemsSource", "Item.CommandList")]
         [ViewProperty("IsEditable", true)]
         [View(ViewControlType.ComboBox)]
-        [Display(GroupName = "Command")]
+        [Display(GroupName = CommandGroup)]
         public string CheckedUncheckedCommand
         {
             get { return checkedUncheckedCommand; }

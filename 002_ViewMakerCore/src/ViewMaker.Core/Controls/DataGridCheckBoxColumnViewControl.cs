@@ -13,17 +13,17 @@ namespace ViewMaker.Core.Controls
 
         public override List<XamlNode> CreateXaml(XamlNode parent)
         {
-            List<XamlNode> nl = new List<XamlNode>();
-            var n = parent.CreateElement("DataGridCheckBoxColumn");
+            List<XamlNode> results = new List<XamlNode>();
+            var column = parent.CreateElement("DataGridCheckBoxColumn");
 
             if (!string.IsNullOrEmpty(Item.BindPath))
             {
-                SetBindingAttribute(n, "Binding", Item.BindPath, Item.IsOneWay);
+                SetBindingAttribute(column, "Binding", Item.BindPath, Item.IsOneWay);
             }
 
-            this.ApplyBaseProperty(n);
-            nl.Add(n);
-            return nl;
+            this.ApplyBaseProperty(column);
+            results.Add(column);
+            return results;
         }
     }
 }

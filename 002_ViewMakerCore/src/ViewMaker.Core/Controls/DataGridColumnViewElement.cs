@@ -7,7 +7,7 @@ namespace ViewMaker.Core.Controls
         #region Properties
 
         private int? _width;
-        [Display(GroupName = "Layout")]
+        [Display(GroupName = LayoutGroup)]
         public int? Width
         {
             get { return _width; }

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Xml.Serialization;
 using System.Collections.ObjectModel;
 namespace ViewMaker.Core.Controls
@@ -66,44 +67,44 @@ namespace ViewMaker.Core.Controls
             public const string DisplayMemberPath = "DisplayMemberPath";
         }
 
-        public override System.Collections.Generic.List<XamlNode> CreateXaml (XamlNode parent)
+        public override List<XamlNode> CreateXaml (XamlNode parent)
         {
-			System.Collections.Generic.List<XamlNode> nl = new System.Collections.Generic.List<XamlNode>();
-            var n = parent.CreateElement ("DataGridComboBoxColumn");
+			List<XamlNode> results = new List<XamlNode>();
+            var column = parent.CreateElement ("DataGridComboBoxColumn");
 
             if (!string.IsNullOrEmpty(Item.BindPath))
             {
                 if (SelectedValuePath != null)
                 {
-                    n.SetAttribute("SelectedValuePath", SelectedValuePath);
-                    SetBindingAttribute(n, "SelectedValueBinding", Item.BindPath, Item.IsOneWay);
+                    column.SetAttribute("SelectedValuePath", SelectedValuePath);
+                    SetBindingAttribute(column, "SelectedValueBinding", Item.BindPath, Item.IsOneWay);
                 }
                 else
                 {
-                    SetBindingAttribute(n, "SelectedItemBinding", Item.BindPath, Item.IsOneWay);
+                    SetBindingAttribute(column, "SelectedItemBinding", Item.BindPath, Item.IsOneWay);
                 }
                 if (DisplayMemberPath != null)
-                    n.SetAttribute("DisplayMemberPath", DisplayMemberPath);
+                    column.SetAttribute("DisplayMemberPath", DisplayMemberPath);
 
             }
             if(this.ItemsSource!=null)
             {
-                AddGridComboBoxStyle(n,"DataGridComboBoxColumn.ElementStyle");
-                AddGridComboBoxStyle(n, "DataGridComboBoxColumn.EditingElementStyle");
+                AddGridComboBoxStyle(column,"DataGridComboBoxColumn.ElementStyle");
+                AddGridComboBoxStyle(column, "DataGridComboBoxColumn.EditingElementStyle");
             }
-			ApplyBaseProperty (n);
-			nl.Add (n);
-            return nl;
+			ApplyBaseProperty (column);
+			results.Add (column);
+            return results;
         }
 
         void AddGridComboBoxStyle(XamlNode col, string type)
         {
-            var n1 = col.AddElement(type);
-            var style = n1.AddElement("Style");
+            var styleProperty = col.AddElement(type);
+            var style = styleProperty.AddElement("Style");
             style.SetAttribute("TargetType", "ComboBox");
-            var style2 = style.AddElement("Setter");
-            style2.SetAttribute("Property", "ItemsSource");
-            style2.SetAttribute("Value", "{Binding Path=" + this.ItemsSource + "}");
+            var setter = style.AddElement("Setter");
+            setter.SetAttribute("Property", "ItemsSource");
+            setter.SetAttribute("Value", "{Binding Path=" + this.ItemsSource + "}");
         }
     }
 }

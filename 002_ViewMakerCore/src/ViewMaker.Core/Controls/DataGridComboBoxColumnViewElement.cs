@@ -16,13 +16,8 @@ namespace ViewMaker.Core.Controls {
         }
 
         [View(ViewControlType.ComboBox)]
-        [ViewProperty(
-            Properties.ItemsSource , 
-            "ItemsSourceList")]
-        [ViewProperty(
-            "IsEditable" , 
-            true
-            )]
+        [ViewProperty("ItemsSource", "ItemsSourceList")]
+        [ViewProperty("IsEditable", true)]
         public string ItemsSource {
             get { return _itemSource; }
             set {
@@ -32,24 +27,14 @@ namespace ViewMaker.Core.Controls {
             }
         }
 
-        [ViewProperty(
-            "IsEditable" , 
-            true
-            )]
+        [ViewProperty("IsEditable", true)]
         [View(ViewControlType.ComboBox)]
-        [ViewProperty(
-            Properties.ItemsSource , 
-            "SelectedValueList")]
+        [ViewProperty("ItemsSource", "SelectedValueList")]
         public string SelectedValuePath { get; set; }
 
-        [ViewProperty(
-            "IsEditable" , 
-            true
-            )]
+        [ViewProperty("IsEditable", true)]
         [View(ViewControlType.ComboBox)]
-        [ViewProperty(
-            Properties.ItemsSource , 
-            "SelectedValueList")]
+        [ViewProperty("ItemsSource", "SelectedValueList")]
         public string DisplayMemberPath { get; set; }
 
         [Browsable(false)]
@@ -114,7 +99,7 @@ namespace ViewMaker.Core.Controls {
 
         void AddGridComboBoxStyle(XamlNode col, string type) {
             var cboStyleRes = col.AddElement(type);
-            var cboStyle = cboStyleRes.AddElement(StyleGroup);
+            var cboStyle = cboStyleRes.AddElement("Style");
             cboStyle.SetAttribute("TargetType", "ComboBox");
 
             var setter = cboStyle.AddElement("Setter");

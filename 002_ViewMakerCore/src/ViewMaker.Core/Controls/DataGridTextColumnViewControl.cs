@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Xml.Serialization;
 namespace ViewMaker.Core.Controls
 {
@@ -25,22 +26,22 @@ namespace ViewMaker.Core.Controls
             public const string IsReadOnly = "IsReadOnly";
         }
 
-        public override System.Collections.Generic.List<XamlNode> CreateXaml (XamlNode parent)
+        public override List<XamlNode> CreateXaml (XamlNode parent)
         {
-			System.Collections.Generic.List<XamlNode> nl = new System.Collections.Generic.List<XamlNode>();
-            var n = parent.CreateElement ("DataGridTextColumn");
+			List<XamlNode> results = new List<XamlNode>();
+            var column = parent.CreateElement ("DataGridTextColumn");
             if (this.IsReadOnly)
-                n.SetAttribute("IsReadOnly", this.IsReadOnly.ToString());
+                column.SetAttribute("IsReadOnly", this.IsReadOnly.ToString());
             if (!string.IsNullOrEmpty(Item.BindPath))
             {
-                var s = Item.BindPath;
+                var bindValue = Item.BindPath;
                 if (!string.IsNullOrEmpty(this.StringFormat))
-                    s += ", StringFormat=" + (this.StringFormat.StartsWith("{") ? "{}" : "") + this.StringFormat;
-                SetBindingAttribute(n, "Binding",s, Item.IsOneWay);
+                    bindValue += ", StringFormat=" + (this.StringFormat.StartsWith("{") ? "{}" : "") + this.StringFormat;
+                SetBindingAttribute(column, "Binding", bindValue, Item.IsOneWay);
             }
-			ApplyBaseProperty(n);
-			nl.Add(n);
-			return nl;
+			ApplyBaseProperty(column);
+			results.Add(column);
+			return results;
 		}
 	}
 }

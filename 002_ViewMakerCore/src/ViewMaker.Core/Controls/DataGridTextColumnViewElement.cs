@@ -30,7 +30,7 @@ namespace ViewMaker.Core.Controls
 		
 		[ViewProperty("ItemsSource", "HorizontalAlignmentList")]
 		[View(ViewControlType.ComboBox)]
-		[Display(Name="Text Align", Description = "Text Alignment", GroupName = "Layout")]
+		[Display(Name="Text Align", Description = "Text Alignment", GroupName = LayoutGroup)]
 		public LayoutHorizontalAlignment? TextAlignment {
 			get { return textAlign; }
 			set { textAlign = value; }
@@ -70,8 +70,8 @@ namespace ViewMaker.Core.Controls
 		
 		private void AddGridElementStyle(XamlNode col, string type, string targetElement)
 		{
-			XamlNode es = col.AddElement(type);
-			XamlNode style = es.AddElement(StyleGroup);
+			XamlNode elementStyle = col.AddElement(type);
+			XamlNode style = elementStyle.AddElement("Style");
 			
 			style.SetAttribute("TargetType", targetElement);
 			XamlNode setter = style.AddElement("Setter");

@@ -24,7 +24,7 @@ namespace ViewMaker.Core.Controls
 
         [ViewProperty("ItemsSource", "Item.CommandList")]
         [ViewProperty("IsEditable", true)]
-        [Display(GroupName="Command")]
+        [Display(GroupName=CommandGroup)]
         [View(ViewControlType.ComboBox)]
         public string DoubleClickCommand
         {
@@ -66,7 +66,7 @@ namespace ViewMaker.Core.Controls
             IsPanel = true;
             IsDataGridItem = true;
             HeaderPosition = LayoutHeaderPosition.Hidden;
-            StreachAlign();
+            StretchAlign();
         }
         public override List<XamlNode> CreateXaml(XamlNode parent)
         {

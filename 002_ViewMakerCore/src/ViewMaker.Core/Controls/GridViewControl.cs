@@ -15,12 +15,12 @@ namespace ViewMaker.Core.Controls
             public const string Orientation = "Orientation";
         }
 
-        [Display(Name = "Grid ColumnSize", GroupName = "Layout"), DefaultValue(1)]
+        [Display(Name = "Grid ColumnSize", GroupName = LayoutGroup), DefaultValue(1)]
         public int ItemColumnSize { get; set; }
-        [DefaultValue(1), Display(Name = "Grid RowSize", GroupName = "Layout")]
+        [DefaultValue(1), Display(Name = "Grid RowSize", GroupName = LayoutGroup)]
         public int ItemRowSize { get; set; }
         [ViewProperty("ItemsSource", "OrientationList")]
-        [Display(GroupName = "Layout")]
+        [Display(GroupName = LayoutGroup)]
         [View(ViewControlType.ComboBox)]
         public LayoutOrientation Orientation { get; set; }
 

@@ -178,21 +178,21 @@ namespace ViewMaker.Core.Controls
         {
             base.CopyFrom(source);
 
-            HeaderViewControl target = source as HeaderViewControl;
-            if (target != null)
+            HeaderViewControl header = source as HeaderViewControl;
+            if (header != null)
             {
-                HeaderPosition = target.HeaderPosition;
-                if (target.HeaderWidth.HasValue)
-                    HeaderWidth = target.HeaderWidth;
-                if (target.HeaderHeight.HasValue)
-                    HeaderHeight = target.HeaderHeight;
-                if (target.HeaderHorizontalContentAlignment.HasValue)
-                    HeaderHorizontalContentAlignment = target.HeaderHorizontalContentAlignment;
-                if (target.HeaderVerticalAlignment.HasValue)
-                    HeaderVerticalAlignment = target.HeaderVerticalAlignment;
-                HeaderFontSize = target.HeaderFontSize;
-                HeaderForeground = target.HeaderForeground;
-                HeaderBackground = target.HeaderBackground;
+                HeaderPosition = header.HeaderPosition;
+                if (header.HeaderWidth.HasValue)
+                    HeaderWidth = header.HeaderWidth;
+                if (header.HeaderHeight.HasValue)
+                    HeaderHeight = header.HeaderHeight;
+                if (header.HeaderHorizontalContentAlignment.HasValue)
+                    HeaderHorizontalContentAlignment = header.HeaderHorizontalContentAlignment;
+                if (header.HeaderVerticalAlignment.HasValue)
+                    HeaderVerticalAlignment = header.HeaderVerticalAlignment;
+                HeaderFontSize = header.HeaderFontSize;
+                HeaderForeground = header.HeaderForeground;
+                HeaderBackground = header.HeaderBackground;
             }
         }
 

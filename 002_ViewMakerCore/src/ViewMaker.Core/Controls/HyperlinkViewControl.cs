@@ -12,7 +12,7 @@ namespace ViewMaker.Core.Controls
 		[View(ViewControlType.ComboBox)]
 		[ViewProperty("ItemsSource", "Item.CommandList")]
 		[ViewProperty("IsEditable", true)]
-		[Display(GroupName="Command")]
+		[Display(GroupName=CommandGroup)]
 		public string Command {
 			get { return command; }
 			set { command = value; }
@@ -47,7 +47,7 @@ namespace ViewMaker.Core.Controls
 			
 			if(!string.IsNullOrEmpty(Command))
 			{
-				SetBindingAttribute(nav, CommandGroup, Command, true);
+				SetBindingAttribute(nav, "Command", Command, true);
 			}
 			else
 			{

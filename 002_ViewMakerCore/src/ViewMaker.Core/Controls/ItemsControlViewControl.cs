@@ -46,12 +46,12 @@ namespace ViewMaker.Core.Controls
             SetBindingAttribute(content, "ItemsSource", Item.BindPath, true);
             if (Item.Children.Count > 0)
             {
-                var itemTemplete = content.AddElement("ItemsControl.ItemTemplate").AddElement("DataTemplate").AddElement("StackPanel");
+                var itemTemplate = content.AddElement("ItemsControl.ItemTemplate").AddElement("DataTemplate").AddElement("StackPanel");
                 foreach (var i in Item.Children)
                 {
-                    foreach (var j in i.CreateXaml(itemTemplete))
+                    foreach (var j in i.CreateXaml(itemTemplate))
                     {
-                        itemTemplete.AppendChild(j);
+                        itemTemplate.AppendChild(j);
                     }
                 }
             }
@@ -64,8 +64,8 @@ namespace ViewMaker.Core.Controls
             if (ctrl == this) return Width;
             if (Item.Parent != null)
             {
-                var x = Item.Parent.Element as IItemPropProvider;
-                if (x != null) return x.GetItemWidth(ctrl);
+                var provider = Item.Parent.Element as IItemPropProvider;
+                if (provider != null) return provider.GetItemWidth(ctrl);
             }
             return null;
         }
@@ -74,8 +74,8 @@ namespace ViewMaker.Core.Controls
             if (ctrl == this) return Height;
             if (Item.Parent != null)
             {
-                var x = Item.Parent.Element as IItemPropProvider;
-                if (x != null) return x.GetItemHeight(ctrl);
+                var provider = Item.Parent.Element as IItemPropProvider;
+                if (provider != null) return provider.GetItemHeight(ctrl);
             }
             return null;
         }

@@ -6,7 +6,7 @@ namespace ViewMaker.Core.Controls
 	public class LabelViewControl : HeaderViewControl
 	{
 		string stringFormat;
-		LayoutHorizontalAlignment? horalign;
+		LayoutHorizontalAlignment? horizontalContentAlignment;
 		
 		public string StringFormat {
 			get { return stringFormat; }
@@ -15,10 +15,10 @@ namespace ViewMaker.Core.Controls
 		
 		[ViewProperty("ItemsSource", "HorizontalAlignmentList")]
 		[View(ViewControlType.ComboBox)]
-		[Display(Name="Content HAlign", Description = "Horizontal Content Alignment", GroupName = "Layout")]
+		[Display(Name="Content HAlign", Description = "Horizontal Content Alignment", GroupName = LayoutGroup)]
 		public LayoutHorizontalAlignment? HorizontalContentAlignment {
-			get { return horalign; }
-			set { horalign = value; }
+			get { return horizontalContentAlignment; }
+			set { horizontalContentAlignment = value; }
 		}
 		
 		public LabelViewControl() {

@@ -65,7 +65,7 @@ namespace ViewMaker.Core.Controls
         [ViewProperty("IsEditable", true)]
         [ViewProperty("ItemsSource", "Item.CommandList")]
         [View(ViewControlType.ComboBox)]
-        [Display(Name = "SelectionChanged", GroupName = "Command")]
+        [Display(Name = "SelectionChanged", GroupName = CommandGroup)]
         public string SelectionChangedCommand
         {
             get { return selectionChangedCommand; }

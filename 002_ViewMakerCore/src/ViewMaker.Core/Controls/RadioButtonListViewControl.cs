@@ -39,14 +39,12 @@ namespace ViewMaker.Core.Controls {
             public const string Orientation = "Orientation";
         }
 
-        [Display(Name = "Item Width", GroupName = "Layout")]
+        [Display(Name = "Item Width", GroupName = LayoutGroup)]
         public int? ItemWidth { get; set; }
 
         [View(ViewControlType.ComboBox)]
-        [ViewProperty(
-            "ItemsSource" , 
-            "OrientationList")]
-        [Display(GroupName = "Layout")]
+        [ViewProperty("ItemsSource", "OrientationList")]
+        [Display(GroupName = LayoutGroup)]
         public LayoutOrientation Orientation { get; set; }
 
         public virtual bool ShouldSerializeItemWidth() {
@@ -72,9 +70,9 @@ namespace ViewMaker.Core.Controls {
                     "Width" + "=\"" + ItemWidth.ToString() + "\""
                     : "";
 
-                var orienValue = Properties.Orientation + "=\"" + Orientation.ToString() + "\"";
-                var resourceRoot = control.AddElement("ListBox" + "." + "Resources");
-                resourceRoot.InnerXml = string.Format(templateResource, width, orienValue);
+                var orientation = Properties.Orientation + "=\"" + Orientation.ToString() + "\"";
+                var resourceRoot = control.AddElement("ListBox.Resources");
+                resourceRoot.InnerXml = string.Format(templateResource, width, orientation);
                 resourceRoot.ChildElements[0].SetDefaultNamespace();
 
                 var radioStyle = CreateStyle(control, "RadioButton");

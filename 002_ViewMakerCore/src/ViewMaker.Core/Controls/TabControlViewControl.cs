@@ -53,7 +53,7 @@ namespace ViewMaker.Core.Controls
         {
             ControlType = ViewControlType.TabControl;
             IsPanel = true;
-            StreachAlign();
+            StretchAlign();
         }
 
         public override List<XamlNode> CreateXaml(XamlNode parent)
@@ -67,9 +67,8 @@ namespace ViewMaker.Core.Controls
                 tab.SetAttribute("Header", item.Caption);
                 if (item.Element.IsPanel)
                 {
-                    foreach (var tabItem in item.CreateXaml(tab))
+                    foreach (var child in item.CreateXaml(tab))
                     {
-                        var child = tabItem;
                         if (item.Control.VerticalAlignment.HasValue)
                             child.SetAttribute("VerticalAlignment", item.Control.VerticalAlignment.ToString());
                         if (item.Control.HorizontalAlignment.HasValue)
@@ -85,11 +84,10 @@ namespace ViewMaker.Core.Controls
                 }
                 else
                 {
-                    var sp = tab.AddElement("StackPanel");
-                    foreach (var tabItem in item.CreateXaml(sp))
+                    var stackPanel = tab.AddElement("StackPanel");
+                    foreach (var child in item.CreateXaml(stackPanel))
                     {
-                        var child = tabItem;
-                        sp.AppendChild(child);
+                        stackPanel.AppendChild(child);
                     }
                 }
             }

@@ -27,32 +27,20 @@ namespace ViewMaker.Core.Controls {
         public bool IsEmptyAsNull { get; set; }
 
         [View(ViewControlType.ComboBox)]
-        [Display(Name = "Text Align", Description = "Text Alignment" , GroupName = "Layout")]
-        [ViewProperty(
-            "ItemsSource" , 
-            "HorizontalAlignmentList")]
+        [Display(Name = "Text Align", Description = "Text Alignment" , GroupName = LayoutGroup)]
+        [ViewProperty("ItemsSource", "HorizontalAlignmentList")]
         public LayoutHorizontalAlignment? TextAlignment { get; set; }
 
-        [Display(GroupName = "Command")]
+        [Display(GroupName = CommandGroup)]
         [View(ViewControlType.ComboBox)]
-        [ViewProperty(
-            "ItemsSource" , 
-            "Item.CommandList")]
-        [ViewProperty(
-            "IsEditable" , 
-            true
-            )]
+        [ViewProperty("ItemsSource", "Item.CommandList")]
+        [ViewProperty("IsEditable", true)]
         public string LostFocusCommand { get; set; }
 
-        [Display(GroupName = "Command")]
-        [ViewProperty(
-            "IsEditable" , 
-            true
-            )]
+        [Display(GroupName = CommandGroup)]
+        [ViewProperty("IsEditable", true)]
         [View(ViewControlType.ComboBox)]
-        [ViewProperty(
-            "ItemsSource" , 
-            "Item.CommandList")]
+        [ViewProperty("ItemsSource", "Item.CommandList")]
         public string EnterKeyCommand { get; set; }
 
         public TextBoxViewControl()

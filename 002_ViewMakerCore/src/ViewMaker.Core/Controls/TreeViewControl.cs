@@ -13,7 +13,7 @@ namespace ViewMaker.Core.Controls
 		string isSelected;
 		string isExpanded;
 		string selectedObject;
-		string selectedItamChangedCommand;
+		string selectedItemChangedCommand;
 		
 		[ViewProperty("ItemsSource", "TreeViewItemBindableList")]
 		[ViewProperty("IsEditable", true)]
@@ -55,13 +55,13 @@ namespace ViewMaker.Core.Controls
 			set { selectedObject = value; }
 		}
 		
-		[Display(Name="SelectedItemChanged", GroupName="Command")]
+		[Display(Name="SelectedItemChanged", GroupName=CommandGroup)]
 		[ViewProperty("ItemsSource", "Item.CommandList")]
 		[ViewProperty("IsEditable", true)]
 		[View(ViewControlType.ComboBox)]
 		public string SelectedItemChangedCommand {
-			get { return selectedItamChangedCommand; }
-			set { selectedItamChangedCommand = value; }
+			get { return selectedItemChangedCommand; }
+			set { selectedItemChangedCommand = value; }
 		}
 		
 		[XmlIgnore()]
@@ -99,7 +99,7 @@ namespace ViewMaker.Core.Controls
 			ControlType = ViewControlType.TreeView;
 
 			HeaderPosition = LayoutHeaderPosition.Hidden;			
-			StreachAlign();
+			StretchAlign();
 		}
 		
 		public override List<XamlNode> CreateXaml(XamlNode parent)
@@ -108,50 +108,50 @@ namespace ViewMaker.Core.Controls
 			XamlNode treeView = parent.CreateElement("TreeView");
 			
 			XamlNode itemTemplate = treeView.AddElement("TreeView.ItemTemplate");
-			XamlNode hdt = itemTemplate.AddElement("HierarchicalDataTemplate");
+			XamlNode template = itemTemplate.AddElement("HierarchicalDataTemplate");
 			
 			SetBindingAttribute(treeView, "ItemsSource", Item.BindPath, true);
-			SetBindingAttribute(hdt, "ItemsSource", ItemsSource, true);
+			SetBindingAttribute(template, "ItemsSource", ItemsSource, true);
 			if(!string.IsNullOrEmpty(DisplayMember))
 			{
-				XamlNode textBlock = hdt.AddElement("TextBlock");
+				XamlNode textBlock = template.AddElement("TextBlock");
 				SetBindingAttribute(textBlock, "Text", DisplayMember, true);
 			}
 			
 			XamlNode style = treeView.AddElement("TreeView.ItemContainerStyle");
-			XamlNode go = style.AddElement(StyleGroup);
+			XamlNode itemStyle = style.AddElement("Style");
 			
-			go.SetAttribute("TargetType", "{x:Type TreeViewItem}");
+			itemStyle.SetAttribute("TargetType", "{x:Type TreeViewItem}");
 			if(!string.IsNullOrEmpty(IsSelected))
 			{
-				XamlNode setter = go.AddElement("Setter");
+				XamlNode setter = itemStyle.AddElement("Setter");
 				setter.SetAttribute("Property", "IsSelected");
 				setter.SetAttribute("Value", "{Binding "+ IsSelected +", Mode=TwoWay}");
 			}
 			if(!string.IsNullOrEmpty(IsExpanded))
 			{
-				XamlNode setter = go.AddElement("Setter");
+				XamlNode setter = itemStyle.AddElement("Setter");
 				setter.SetAttribute("Property", "IsExpanded");
 				setter.SetAttribute("Value", "{Binding "+ IsExpanded +", Mode=TwoWay}");
 			}
-			double? fs = this.GetFontSize();
-			if(fs != null)
+			double? fontSize = this.GetFontSize();
+			if(fontSize != null)
 			{
-				XamlNode setter = go.AddElement("Setter");
+				XamlNode setter = itemStyle.AddElement("Setter");
 				setter.SetAttribute("Property", "FontSize");
-				setter.SetAttribute("Value", fs.ToString());
+				setter.SetAttribute("Value", fontSize.ToString());
 			}
 			string foreground = this.GetForeground();
 			if(!string.IsNullOrEmpty(foreground))
 			{
-				XamlNode setter = go.AddElement("Setter");
+				XamlNode setter = itemStyle.AddElement("Setter");
 				setter.SetAttribute("Property", "Foreground");
 				setter.SetAttribute("Value", foreground);
 			}
 			string background = this.GetBackground();
 			if(!string.IsNullOrEmpty(background))
 			{
-				XamlNode setter = go.AddElement("Setter");
+				XamlNode setter = itemStyle.AddElement("Setter");
 				setter.SetAttribute("Property", "Background");
 				setter.SetAttribute("Value", background);
 			}

@@ -41,30 +41,30 @@ namespace ViewMaker.Core.Controls
 			
 			if(!string.IsNullOrEmpty(TypeName))
 			{	
-				XamlNode cc = parent.CreateElement("ContentControl");
-				cc.SetAttribute("HorizontalContentAlignment", LayoutHorizontalAlignment.Stretch.ToString());
-				cc.SetAttribute("VerticalContentAlignment", LayoutVerticalAlignment.Stretch.ToString());
+				XamlNode contentControl = parent.CreateElement("ContentControl");
+				contentControl.SetAttribute("HorizontalContentAlignment", LayoutHorizontalAlignment.Stretch.ToString());
+				contentControl.SetAttribute("VerticalContentAlignment", LayoutVerticalAlignment.Stretch.ToString());
 				
-				Type t = Type.GetType(TypeName);
-				if (t == null) return results;
+				Type type = Type.GetType(TypeName);
+				if (type == null) return results;
 
-				XamlNode ucn = cc.ParseElement(string.Format("<{0}:{1} xmlns:{0}=\"clr-namespace:{2};assembly={3}\"/>", "uc", t.Name, t.Namespace, t.Assembly.FullName.Split(',')[0]));
-				cc.AppendChild(ucn);
+				XamlNode userControl = contentControl.ParseElement(string.Format("<{0}:{1} xmlns:{0}=\"clr-namespace:{2};assembly={3}\"/>", "uc", type.Name, type.Namespace, type.Assembly.FullName.Split(',')[0]));
+				contentControl.AppendChild(userControl);
 				
-				SetBindingAttribute(ucn, "DataContext", Item.BindPath, true);
+				SetBindingAttribute(userControl, "DataContext", Item.BindPath, true);
 				
-				ApplyBaseProperty(ucn);
+				ApplyBaseProperty(userControl);
 				
-				ucn.SetAttribute("IsEnabled", null);
-				ucn.SetAttribute("Visibility", null);
+				userControl.SetAttribute("IsEnabled", null);
+				userControl.SetAttribute("Visibility", null);
 				
-				if(!string.IsNullOrEmpty(IsEnabled)) SetBindingAttribute(cc, "IsEnabled", IsEnabled, true);
-				if(!string.IsNullOrEmpty(IsVisibile)) SetBindingAttribute(cc, "Visibility", IsVisibile + ", Converter={StaticResource BooleanToVisibilityConverter}", true);
+				if(!string.IsNullOrEmpty(IsEnabled)) SetBindingAttribute(contentControl, "IsEnabled", IsEnabled, true);
+				if(!string.IsNullOrEmpty(IsVisibile)) SetBindingAttribute(contentControl, "Visibility", IsVisibile + ", Converter={StaticResource BooleanToVisibilityConverter}", true);
 				
-				cc.SetAttribute("Name", null);
-				if(!string.IsNullOrWhiteSpace(Item.Name)) ucn.SetAttribute("Name", Item.Name);
+				contentControl.SetAttribute("Name", null);
+				if(!string.IsNullOrWhiteSpace(Item.Name)) userControl.SetAttribute("Name", Item.Name);
 				
-				results.Add(cc);
+				results.Add(contentControl);
 			}
 			
 			return results;

@@ -251,34 +251,34 @@ namespace ViewMaker.Core.Controls
         #region Methods
         internal override void CopyFrom(ViewElement source)
         {
-            ViewControl target = source as ViewControl;
-            if (target == null)
+            ViewControl control = source as ViewControl;
+            if (control == null)
                 return;
 
-            if (target.CanvasLeft.HasValue)
-                CanvasLeft = target.CanvasLeft;
-            if (target.CanvasTop.HasValue)
-                CanvasTop = target.CanvasTop;
+            if (control.CanvasLeft.HasValue)
+                CanvasLeft = control.CanvasLeft;
+            if (control.CanvasTop.HasValue)
+                CanvasTop = control.CanvasTop;
 
-            if (!string.IsNullOrEmpty(target.GridHeight))
-                GridHeight = target.GridHeight;
-            if (!string.IsNullOrEmpty(target.GridWidth))
-                GridWidth = target.GridWidth;
-            if (target.Height.HasValue)
-                Height = target.Height;
-            if (target.Width.HasValue)
-                Width = target.Width;
-            IsEnabled = target.IsEnabled;
-            IsVisibile = target.IsVisibile;
-            if (target.VerticalAlignment.HasValue)
-                VerticalAlignment = target.VerticalAlignment;
-            if (target.HorizontalAlignment.HasValue)
-                HorizontalAlignment = target.HorizontalAlignment;
-            RowSpan = target.RowSpan;
-            ColumnSpan = target.ColumnSpan;
-            FontSize = target.FontSize;
-            Foreground = target.Foreground;
-            Background = target.Background;
+            if (!string.IsNullOrEmpty(control.GridHeight))
+                GridHeight = control.GridHeight;
+            if (!string.IsNullOrEmpty(control.GridWidth))
+                GridWidth = control.GridWidth;
+            if (control.Height.HasValue)
+                Height = control.Height;
+            if (control.Width.HasValue)
+                Width = control.Width;
+            IsEnabled = control.IsEnabled;
+            IsVisibile = control.IsVisibile;
+            if (control.VerticalAlignment.HasValue)
+                VerticalAlignment = control.VerticalAlignment;
+            if (control.HorizontalAlignment.HasValue)
+                HorizontalAlignment = control.HorizontalAlignment;
+            RowSpan = control.RowSpan;
+            ColumnSpan = control.ColumnSpan;
+            FontSize = control.FontSize;
+            Foreground = control.Foreground;
+            Background = control.Background;
         }
 
 
@@ -349,7 +349,7 @@ namespace ViewMaker.Core.Controls
         {
             bool hasData = false;
 
-            XamlNode subnode = node.CreateElement(StyleGroup);
+            XamlNode subnode = node.CreateElement("Style");
             subnode.SetAttribute("TargetType", "{x:Type " + targetType + "}");
 
             // Set FontSize
@@ -399,7 +399,7 @@ namespace ViewMaker.Core.Controls
             node.SetAttribute("vg:" + behaviorName + ".Command", "clr-namespace:ViewMaker.Core.Wpf;assembly=ViewMaker.Core", "{Binding Path=" + command + ", Mode=OneWay}");
         }
 
-        protected void StreachAlign()
+        protected void StretchAlign()
         {
             this.VerticalAlignment = LayoutVerticalAlignment.Stretch;
             this.HorizontalAlignment = LayoutHorizontalAlignment.Stretch;

@@ -89,14 +89,14 @@ namespace ViewMaker.Core.Controls
 			{
 				if (AdditionalProperty.Count ==0) return null;
 
-				var direntries = new DictionaryEntry[AdditionalProperty.Count];
+				var entries = new DictionaryEntry[AdditionalProperty.Count];
 				var i = 0;
 				foreach (var pair in AdditionalProperty) // 辞書の順序に依存します。
 				{
-					direntries[i] = new DictionaryEntry() { Key = pair.Key, Value = pair.Value };
+					entries[i] = new DictionaryEntry() { Key = pair.Key, Value = pair.Value };
 					i++;
 				}
-				return direntries;
+				return entries;
 			}
 			set
 			{
@@ -119,20 +119,20 @@ namespace ViewMaker.Core.Controls
 		void EditAdditionalProperty()
 		{
 			var dialog = new ViewModels.StringDictionayEditViewModel(AdditionalProperty);
-			foreach (var tuple in ControlType.GetAdditinalProperties())
+			foreach (var tuple in ControlType.GetAdditionalProperties())
 			{
 				dialog.Keys.Add(tuple.Item1);
 			}
-			dialog.PropertyChanged += AdditionalPropertyDailogPropertyChangedHandler;
+			dialog.PropertyChanged += AdditionalPropertyDialogPropertyChangedHandler;
 			ViewUtil.ShowDialog(dialog);
 		}
-		private void AdditionalPropertyDailogPropertyChangedHandler(object sender, PropertyChangedEventArgs e)
+		private void AdditionalPropertyDialogPropertyChangedHandler(object sender, PropertyChangedEventArgs e)
 		{
 			var dialog = sender as ViewModels.StringDictionayEditViewModel;
 			if (e.PropertyName == "Key")
 			{
 				dialog.Values.Clear();
-				var tuple = ControlType.GetAdditinalProperties().FirstOrDefault(x => x.Item1 == dialog.Key);
+				var tuple = ControlType.GetAdditionalProperties().FirstOrDefault(x => x.Item1 == dialog.Key);
 				if (tuple != null && tuple.Item2 != null)
 				{
 					if (tuple.Item2.IsEnum)

@@ -67,9 +67,7 @@ namespace ViewMaker.Core.Controls
         {
             get
             {
-                var t = typeof(Colors);
-                var p = t.GetProperties();
-                return p.Select(x => x.Name).ToArray();
+                return typeof(Colors).GetProperties().Select(x => x.Name).ToArray();
             }
         }
 

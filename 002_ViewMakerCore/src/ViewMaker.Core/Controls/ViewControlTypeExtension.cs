@@ -7,9 +7,9 @@ using System.Reflection;
 
 namespace ViewMaker.Core.Controls
 {
-    public static class ViewControlTypeExtenion
+    public static class ViewControlTypeExtension
     {
-        private static string[] exceptAdditinalProperties = { "Name" };
+        private static string[] exceptAdditionalProperties = { "Name" };
 
         public static ViewElement Create(this ViewControlType controlType)
         {
@@ -64,60 +64,60 @@ namespace ViewMaker.Core.Controls
             }
         }
 
-        public static List<Tuple<string, Type>> GetAdditinalProperties(this ViewControlType controlType)
+        public static List<Tuple<string, Type>> GetAdditionalProperties(this ViewControlType controlType)
         {
             switch (controlType)
             {
                 case ViewControlType.None:
-                    return GetAdditinalProperties(typeof(NoneViewControl), typeof(UIElement));
+                    return GetAdditionalProperties(typeof(NoneViewControl), typeof(UIElement));
                 case ViewControlType.Label:
-                    return GetAdditinalProperties(typeof(LabelViewControl), typeof(Label));
+                    return GetAdditionalProperties(typeof(LabelViewControl), typeof(Label));
                 case ViewControlType.TextBox:
-                    return GetAdditinalProperties(typeof(TextBoxViewControl), typeof(TextBox));
+                    return GetAdditionalProperties(typeof(TextBoxViewControl), typeof(TextBox));
                 case ViewControlType.ComboBox:
-                    return GetAdditinalProperties(typeof(ComboBoxViewControl), typeof(ComboBox));
+                    return GetAdditionalProperties(typeof(ComboBoxViewControl), typeof(ComboBox));
                 case ViewControlType.ListBox:
-                    return GetAdditinalProperties(typeof(ListBoxViewControl), typeof(ListBox));
+                    return GetAdditionalProperties(typeof(ListBoxViewControl), typeof(ListBox));
                 case ViewControlType.RadioButtonList:
-                    return GetAdditinalProperties(typeof(RadioButtonListViewControl), typeof(RadioButton));
+                    return GetAdditionalProperties(typeof(RadioButtonListViewControl), typeof(RadioButton));
                 case ViewControlType.ItemsControl:
-                    return GetAdditinalProperties(typeof(ItemsControlViewControl), typeof(ItemsControl));
+                    return GetAdditionalProperties(typeof(ItemsControlViewControl), typeof(ItemsControl));
                 case ViewControlType.CheckBox:
-                    return GetAdditinalProperties(typeof(CheckBoxViewControl), typeof(CheckBox));
+                    return GetAdditionalProperties(typeof(CheckBoxViewControl), typeof(CheckBox));
                 case ViewControlType.DatePicker:
-                    return GetAdditinalProperties(typeof(DatePickerViewControl), typeof(DatePicker));
+                    return GetAdditionalProperties(typeof(DatePickerViewControl), typeof(DatePicker));
                 case ViewControlType.Button:
-                    return GetAdditinalProperties(typeof(ButtonViewControl), typeof(Button));
+                    return GetAdditionalProperties(typeof(ButtonViewControl), typeof(Button));
                 case ViewControlType.Hyperlink:
-                    return GetAdditinalProperties(typeof(HyperlinkViewControl), typeof(Label));
+                    return GetAdditionalProperties(typeof(HyperlinkViewControl), typeof(Label));
                 case ViewControlType.Canvas:
-                    return GetAdditinalProperties(typeof(CanvasViewControl), typeof(Canvas));
+                    return GetAdditionalProperties(typeof(CanvasViewControl), typeof(Canvas));
                 case ViewControlType.StackPanel:
-                    return GetAdditinalProperties(typeof(StackPanelViewControl), typeof(StackPanel));
+                    return GetAdditionalProperties(typeof(StackPanelViewControl), typeof(StackPanel));
                 case ViewControlType.Grid:
-                    return GetAdditinalProperties(typeof(GridViewControl), typeof(Grid));
+                    return GetAdditionalProperties(typeof(GridViewControl), typeof(Grid));
                 case ViewControlType.DataGrid:
-                    return GetAdditinalProperties(typeof(DataGridViewControl), typeof(DataGrid));
+                    return GetAdditionalProperties(typeof(DataGridViewControl), typeof(DataGrid));
                 case ViewControlType.DataGridTextColumn:
-                    return GetAdditinalProperties(typeof(DataGridTextColumnViewElement), typeof(DataGridTextColumn));
+                    return GetAdditionalProperties(typeof(DataGridTextColumnViewElement), typeof(DataGridTextColumn));
                 case ViewControlType.DataGridCheckBoxColumn:
-                    return GetAdditinalProperties(typeof(DataGridCheckBoxColumnViewElement), typeof(DataGridCheckBoxColumn));
+                    return GetAdditionalProperties(typeof(DataGridCheckBoxColumnViewElement), typeof(DataGridCheckBoxColumn));
                 case ViewControlType.DataGridComboBoxColumn:
-                    return GetAdditinalProperties(typeof(DataGridComboBoxColumnViewElement), typeof(DataGridComboBoxColumn));
+                    return GetAdditionalProperties(typeof(DataGridComboBoxColumnViewElement), typeof(DataGridComboBoxColumn));
                 case ViewControlType.TreeView:
-                    return GetAdditinalProperties(typeof(TreeViewControl), typeof(TreeView));
+                    return GetAdditionalProperties(typeof(TreeViewControl), typeof(TreeView));
                 case ViewControlType.TabControl:
-                    return GetAdditinalProperties(typeof(TabControlViewControl), typeof(TabControl));
+                    return GetAdditionalProperties(typeof(TabControlViewControl), typeof(TabControl));
                 case ViewControlType.Literal:
-                    return GetAdditinalProperties(typeof(LiteralViewControl), typeof(UIElement));
+                    return GetAdditionalProperties(typeof(LiteralViewControl), typeof(UIElement));
                 case ViewControlType.UserControl:
-                    return GetAdditinalProperties(typeof(UserControlViewControl), typeof(UserControl));
+                    return GetAdditionalProperties(typeof(UserControlViewControl), typeof(UserControl));
                 default:
                     return new List<Tuple<string, Type>>();
             }
         }
 
-        private static List<Tuple<string, Type>> GetAdditinalProperties(Type viewControlType, Type controlType)
+        private static List<Tuple<string, Type>> GetAdditionalProperties(Type viewControlType, Type controlType)
         {
             List<Tuple<string, Type>> retval = new List<Tuple<string, Type>>();
 
@@ -131,7 +131,7 @@ namespace ViewMaker.Core.Controls
                 {
                     string name = prop.Name.EndsWith("Property") ? prop.Name.Substring(0, prop.Name.Length - "Property".Length) : prop.Name;
 
-                    if (exceptAdditinalProperties.Any(x => x == name)) continue;
+                    if (exceptAdditionalProperties.Any(x => x == name)) continue;
                     if (viewControlType.GetProperties().Any(x => x.Name == name)) continue;
 
                     DependencyProperty field = (DependencyProperty)prop.GetValue(null);
