@@ -206,10 +206,10 @@ namespace ViewMaker.Core
 
                 if (attr == null) return null;
 
-                var m = t.GetMethod(attr.MethodName, BindingFlags.Public | BindingFlags.Static);
-                if (m == null) return null;
+                var method = t.GetMethod(attr.MethodName, BindingFlags.Public | BindingFlags.Static);
+                if (method == null) return null;
 
-                return (ViewLayoutItem)m.Invoke(null, null);
+                return (ViewLayoutItem)method.Invoke(null, null);
             }
             return null;
 
@@ -266,9 +266,9 @@ namespace ViewMaker.Core
         {
             if(attr.ControlType==ViewControlType.UserControl) {
                 var item = new ViewLayoutItem(parent,GenerateName(parent, name), attr.ControlType, name, info);
-                var c = (UserControlViewControl)item.Element;
-                c.TypeName = attr.ViewTypeName;
-                if (parent == null) c.HeaderPosition = LayoutHeaderPosition.Hidden;
+                var userControl = (UserControlViewControl)item.Element;
+                userControl.TypeName = attr.ViewTypeName;
+                if (parent == null) userControl.HeaderPosition = LayoutHeaderPosition.Hidden;
                 ApplyProp(item, info);
                 return item;
             }
@@ -291,8 +291,8 @@ namespace ViewMaker.Core
 
         private ViewLayoutItem GenerateDetailPanel(ViewLayoutItem parent,string name,string path, GeneratorInfo info)
         {
-            var dtype = info.View != null ? info.View.ControlType : ViewMakerSettings.Instance.DefaultDetailPanelType;
-            var item = new ViewLayoutItem(parent,GenerateName(parent, name), dtype, path, info);
+            var controlType = info.View != null ? info.View.ControlType : ViewMakerSettings.Instance.DefaultDetailPanelType;
+            var item = new ViewLayoutItem(parent,GenerateName(parent, name), controlType, path, info);
             ApplyProp(item, info);
 
             foreach (var prop in GetProperties(info.TargetType))
@@ -394,10 +394,10 @@ namespace ViewMaker.Core
             else
             {
                 item = new ViewLayoutItem(parent,GenerateName(parent, name), ViewControlType.TextBox, name, info);
-                var tbc = (TextBoxViewControl)item.Element;
-                tbc.IsReadOnly = info.IsReadOnly;
+                var textBox = (TextBoxViewControl)item.Element;
+                textBox.IsReadOnly = info.IsReadOnly;
 
-                if(TypeUtil.IsNullable(t))  tbc.IsEmptyAsNull=true;                
+                if(TypeUtil.IsNullable(t))  textBox.IsEmptyAsNull=true;                
             }
             return item;
         }
@@ -432,8 +432,8 @@ namespace ViewMaker.Core
                         {
                             try
                             {
-                                Type u = TypeUtil.IsNullable(prop.PropertyType) ? prop.PropertyType.GetGenericArguments()[0] : prop.PropertyType;
-                                prop.SetValue(item.Element, Convert.ChangeType(vmProp.Value, u, null), null);
+                                Type valueType = TypeUtil.IsNullable(prop.PropertyType) ? prop.PropertyType.GetGenericArguments()[0] : prop.PropertyType;
+                                prop.SetValue(item.Element, Convert.ChangeType(vmProp.Value, valueType, null), null);
                             }
                             catch
                             {
@@ -446,10 +446,10 @@ namespace ViewMaker.Core
                     {
                         if(item.IsRootElement) {
                             string windowPropName = vmProp.Property.Substring("Window.".Length);
-                            var windoeProp = typeof(WindowSettings).GetProperty(windowPropName);
-                            if(windoeProp!=null) {
+                            var windowProp = typeof(WindowSettings).GetProperty(windowPropName);
+                            if(windowProp!=null) {
                                 if (item.Element.WindowSettings == null) item.Element.WindowSettings = new WindowSettings();
-                                windoeProp.SetValue(item.Element.WindowSettings, TypeUtil.GetValueWithEnumParse(vmProp.Value, windoeProp.PropertyType), null);
+                                windowProp.SetValue(item.Element.WindowSettings, TypeUtil.GetValueWithEnumParse(vmProp.Value, windowProp.PropertyType), null);
                             }
                         }
                     }
@@ -524,8 +524,8 @@ namespace ViewMaker.Core
             var list = new List<Tuple<int, PropertyInfo>>();
             
             foreach(var prop in type.GetProperties()) {
-                var dattr = prop.GetCustomAttributes(typeof(DisplayAttribute), false).Cast< DisplayAttribute>().FirstOrDefault();
-                list.Add(new Tuple<int, PropertyInfo>(dattr != null ? dattr.GetOrder()??0:0, prop));
+                var display = prop.GetCustomAttributes(typeof(DisplayAttribute), false).Cast< DisplayAttribute>().FirstOrDefault();
+                list.Add(new Tuple<int, PropertyInfo>(display != null ? display.GetOrder()??0:0, prop));
             }
 
             return list.OrderBy(x => x.Item1).Select(x => x.Item2).ToList();

@@ -286,7 +286,7 @@ namespace ViewMaker.Core {
 			if (BindablePathList == null) return null;
 			var childBindablePath = new ObservableCollection<string>();
 			var path = new List<string>();
-			Type type = GetProperyType(this.Parent != null ? this.Parent.GetBindingType() : GetBindingType(), childPath);
+			Type type = GetPropertyType(this.Parent != null ? this.Parent.GetBindingType() : GetBindingType(), childPath);
 			type = GetBindingType(type);
 			if (type != null && IsListedType(type))
 				MakeBindablePath(path, type, isData : (ControlType != ViewControlType.Button));
@@ -482,8 +482,8 @@ namespace ViewMaker.Core {
 		private void AddBindableType(List<string> addlist, Type type, string parentPath = null) {
 			var properties = type.GetProperties();
 			foreach (var prop in properties) {
-				var booltype = GetBindingType(prop.DeclaringType);
-				if (!IsListedType(booltype)) continue;
+				var declaringType = GetBindingType(prop.DeclaringType);
+				if (!IsListedType(declaringType)) continue;
 				addlist.Add(prop.Name);
 			}
 		}
@@ -492,10 +492,10 @@ namespace ViewMaker.Core {
 			if (Owner == null || Owner.ViewModelType == null) return null;
 			Type t;
 			if (this.Parent != null) {
-				t = GetProperyType(this.Parent.GetBindingType(), BindPath);
+				t = GetPropertyType(this.Parent.GetBindingType(), BindPath);
 			} else {
 				if (!string.IsNullOrWhiteSpace(BindPath) && BindPath !=".") {
-					t = GetProperyType(Owner.ViewModelType, BindPath);
+					t = GetPropertyType(Owner.ViewModelType, BindPath);
 				}else{
 					t = Owner.ViewModelType;
 				}
@@ -544,7 +544,7 @@ namespace ViewMaker.Core {
 		}
 
 
-		private Type GetProperyType(Type type, string path) {
+		private Type GetPropertyType(Type type, string path) {
 			if (type == null) return null;
 			var prop = GetBindingPropInfo(type, path);
 			if (prop != null) return prop.PropertyType;
@@ -561,13 +561,13 @@ namespace ViewMaker.Core {
 		private PropertyInfo GetBindingPropInfo(Type type, string path) {
 			if (type == null) return null;
 			if (string.IsNullOrEmpty(path) || path=="." ) return null;
-			var sp = path.Split('.');
-			var prop = type.GetProperty(sp[0]);
+			var names = path.Split('.');
+			var prop = type.GetProperty(names[0]);
 			if (prop != null) {
 				var proptype = prop.PropertyType;
-				for (int i = 1; i < sp.Length; i++) {
-					if (proptype.GetProperty(sp[i]) == null) break;
-					prop = proptype.GetProperty(sp[i]);
+				for (int i = 1; i < names.Length; i++) {
+					if (proptype.GetProperty(names[i]) == null) break;
+					prop = proptype.GetProperty(names[i]);
 					proptype = prop.PropertyType;
 				}
 				return prop;

@@ -48,8 +48,8 @@ namespace ViewMaker.Core
                 {
                     using (var stream = new FileStream(filename, FileMode.Open, FileAccess.Read))
                     {
-                        var s = new XmlSerializer(typeof(ViewMakerSettings));
-                        _instance = (ViewMakerSettings)s.Deserialize(stream);
+                        var serializer = new XmlSerializer(typeof(ViewMakerSettings));
+                        _instance = (ViewMakerSettings)serializer.Deserialize(stream);
                     }
                 }
                 catch (Exception e)
@@ -77,7 +77,6 @@ namespace ViewMaker.Core
             this.DefaultGridHeaderHorizontalContentAlignment = LayoutHorizontalAlignment.Left;
             this.DefaultGridOrientation = LayoutOrientation.Horizontal;
             this.DefaultGridHeaderPosition = LayoutHeaderPosition.Flat;
-            this.DefaultGridHeaderPosition = LayoutHeaderPosition.Flat;
             this.DefaultButtonItemMargin = "5";
             this.DefaultDetailPanelType = ViewControlType.StackPanel;
             this.EnableBindingPathFilter = true;
@@ -93,9 +92,7 @@ namespace ViewMaker.Core
         {
             get
             {
-                var t = typeof(Colors);
-                var p = t.GetProperties();
-                return p.Select(x => x.Name).ToArray();
+                return typeof(Colors).GetProperties().Select(x => x.Name).ToArray();
             }
         }
 
@@ -145,13 +142,13 @@ namespace ViewMaker.Core
         }
 
 
-        private  LayoutHeaderPosition _defaultStackPanelHeaderPosition;
+        private  LayoutHeaderPosition _defaultPanelHeaderPosition;
         [View(ViewControlType.ComboBox)]
         [ViewProperty("ItemsSource", "LayoutHeaderPositionList")]
         public LayoutHeaderPosition DefaultPanelHeaderPosition
         {
-            get { return _defaultStackPanelHeaderPosition; }
-            set { _defaultStackPanelHeaderPosition = value; }
+            get { return _defaultPanelHeaderPosition; }
+            set { _defaultPanelHeaderPosition = value; }
         }
 
 
@@ -329,8 +326,8 @@ namespace ViewMaker.Core
         {
             using (var stream = new FileStream(filename, FileMode.Create, FileAccess.Write))
             {
-                var s = new XmlSerializer(typeof(ViewMakerSettings));
-                s.Serialize(stream, this);
+                var serializer = new XmlSerializer(typeof(ViewMakerSettings));
+                serializer.Serialize(stream, this);
             }
         }
     }

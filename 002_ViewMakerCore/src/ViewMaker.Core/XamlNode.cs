@@ -133,9 +133,9 @@ namespace ViewMaker.Core
 			return new XamlNode(created);
 		}
 		
-		public XamlNode CreateElement(string prefix, string localName, string element)
+		public XamlNode CreateElement(string prefix, string namespaceUri, string localName)
 		{
-			XmlElement created = Node.OwnerDocument.CreateElement(prefix, element, localName);
+			XmlElement created = Node.OwnerDocument.CreateElement(prefix, localName, namespaceUri);
 			return new XamlNode(created);
 		}
 		

@@ -7,15 +7,15 @@ namespace ViewMaker
     {
         public static void ShowMessage(this ViewModel vm, string message, string title = "Message")
         {
-            var t = new ShowMessageViewCommandInfo() { Title = title, Message = message, Style = MessageBoxStyle.Ok };
-            vm.ExecuteViewCommand(ViewCommands.ShowMessage, t);
+            var info = new ShowMessageViewCommandInfo() { Title = title, Message = message, Style = MessageBoxStyle.Ok };
+            vm.ExecuteViewCommand(ViewCommands.ShowMessage, info);
         }
 
         public static bool ShowOKCancel(this ViewModel vm, string message, string title = "Confirm")
         {
-            var t = new ShowMessageViewCommandInfo() { Title = title, Message = message, Style = MessageBoxStyle.OkCancel };
-            vm.ExecuteViewCommand(ViewCommands.ShowMessage, t);
-            return t.Result.Value;
+            var info = new ShowMessageViewCommandInfo() { Title = title, Message = message, Style = MessageBoxStyle.OkCancel };
+            vm.ExecuteViewCommand(ViewCommands.ShowMessage, info);
+            return info.Result.Value;
         }
 
         public static Stream ShowOpenFile(this ViewModel vm, string filter)
