@@ -15,12 +15,12 @@ namespace ViewMaker.Core.ViewModels
         where T : IEditableObject
     {
         private const int buttonWidth = 60;
-        private T dr;
+        private T data;
         [Browsable(true)]
         public T Data
         {
-            get { return dr; }
-            set { dr = value; }
+            get { return data; }
+            set { data = value; }
         }
 
         [Browsable(false)]

@@ -23,7 +23,7 @@ namespace ViewMaker.Core.ViewModels
         private ViewLayoutItem _currentItem;
         private string _xamlString;
         private string _infoText;
-        private byte[] orignailLayoutData;
+        private byte[] originalLayoutData;
 
         public ObservableCollection<ViewLayoutItem> Root { get; set; }
 
@@ -126,7 +126,7 @@ namespace ViewMaker.Core.ViewModels
             Root.Add(targetLayout);
             GenerateXamlCode();
             // 編集前のレイアウトデータを保存
-            orignailLayoutData = SerializeLayoutData();
+            originalLayoutData = SerializeLayoutData();
         }
 
         /// <summary>
@@ -154,7 +154,7 @@ namespace ViewMaker.Core.ViewModels
         public new void Close()
         {
             // 内容が変更されていたら問い合わせ
-            if (!SerializeLayoutData().SequenceEqual(orignailLayoutData))
+            if (!SerializeLayoutData().SequenceEqual(originalLayoutData))
             {
                 if (this.ShowOKCancel(string.Format("Do you want to save [{0}] layout?", Root[0].Caption), "Confirm")) SaveLayoutAction();
             }
@@ -193,7 +193,7 @@ namespace ViewMaker.Core.ViewModels
         // 必要、もしくは頻繁に利用するコマンド
         //--------
 
-        public ICommand RefreshCommad
+        public ICommand RefreshCommand
         {
             get { return CreateCommand(GenerateXamlCode); }
         }
@@ -353,22 +353,22 @@ namespace ViewMaker.Core.ViewModels
             if (Root.Count == 0) return;
             var service = ServiceLocator.GetService<IViewLayoutPersistenceService>();
             service.Save(Root[0], service.GetDefaultLayoutName(this.ViewModelType));
-            orignailLayoutData = SerializeLayoutData();
+            originalLayoutData = SerializeLayoutData();
             InfoText = "Saved";
         }
 
         [Browsable(false)]
         public ICommand UpCommand
         {
-            get { return CreateCommand(X => UpAction(), x => CurrentItem == null || !CurrentItem.IsRootElement); }
+            get { return CreateCommand(x => UpAction(), x => CurrentItem == null || !CurrentItem.IsRootElement); }
         }
 
         private void UpAction()
         {
             if (CurrentItem == null) return;
-            var tmp = CurrentItem;
+            var current = CurrentItem;
             CurrentItem.Up();
-            CurrentItem = tmp;
+            CurrentItem = current;
         }
 
         [Browsable(false)]
@@ -380,9 +380,9 @@ namespace ViewMaker.Core.ViewModels
         private void DownAction()
         {
             if (CurrentItem == null) return;
-            var tmp = CurrentItem;
+            var current = CurrentItem;
             CurrentItem.Down();
-            CurrentItem = tmp;
+            CurrentItem = current;
         }
 
         [Browsable(false)]
@@ -394,9 +394,9 @@ namespace ViewMaker.Core.ViewModels
         private void LeftAction()
         {
             if (CurrentItem == null) return;
-            var tmp = CurrentItem;
+            var current = CurrentItem;
             CurrentItem.Left();
-            CurrentItem = tmp;
+            CurrentItem = current;
         }
 
         [Browsable(false)]
@@ -408,9 +408,9 @@ namespace ViewMaker.Core.ViewModels
         private void RightAction()
         {
             if (CurrentItem == null) return;
-            var tmp = CurrentItem;
+            var current = CurrentItem;
             CurrentItem.Right();
-            CurrentItem = tmp;
+            CurrentItem = current;
         }
 
         public ICommand CloseCommand

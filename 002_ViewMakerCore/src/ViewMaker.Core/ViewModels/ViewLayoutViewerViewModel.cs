@@ -62,12 +62,12 @@ namespace ViewMaker.Core.ViewModels
         #region Command
         void GenerateXml(ViewLayoutItem layout)
         {
-            using (var w = new StringWriter())
+            using (var writer = new StringWriter())
             {
-                var s = new XmlSerializer(typeof(ViewLayoutItem));
-                s.Serialize(w, layout);
+                var serializer = new XmlSerializer(typeof(ViewLayoutItem));
+                serializer.Serialize(writer, layout);
 
-                this.Code = w.ToString();
+                this.Code = writer.ToString();
             }
         }
 
@@ -160,17 +160,17 @@ namespace ViewMaker.Core.ViewModels
 
         ViewLayoutItem IViewLayoutGeneratorProvider.Generate()
         {
-            var gen = ServiceLocator.GetService<IViewLayoutGenerator>();
-            var root = gen.Generate(this, LayoutGenerateFlag.LayoutData | LayoutGenerateFlag.SkipLoadError);
+            var generator = ServiceLocator.GetService<IViewLayoutGenerator>();
+            var root = generator.Generate(this, LayoutGenerateFlag.LayoutData | LayoutGenerateFlag.SkipLoadError);
             if (root != null)
             {
                 return root;
             }
             else
             {
-                root = gen.Generate(this, LayoutGenerateFlag.TypeInfo);
-                var i = ViewLayoutBuilder.GenerateChild(root, typeof(ViewLayoutViewerViewModel), "Status");
-                root.AddChild(i);
+                root = generator.Generate(this, LayoutGenerateFlag.TypeInfo);
+                var status = ViewLayoutBuilder.GenerateChild(root, typeof(ViewLayoutViewerViewModel), "Status");
+                root.AddChild(status);
                 return root;
             }
         }

@@ -11,7 +11,7 @@ namespace ViewMaker.Core.Views
     {
         #region fields
 
-        ViewLayoutViewModel fm; 	//ModelとViewを仲介するViewModel
+        ViewLayoutViewModel viewModel; 	//ModelとViewを仲介するViewModel
 
         #endregion
 
@@ -19,8 +19,8 @@ namespace ViewMaker.Core.Views
 
         public ViewLayoutViewModel ViewModel
         {
-            get { return fm;  }
-            set { fm = value;  }
+            get { return viewModel;  }
+            set { viewModel = value;  }
         }
 
         internal Window OwnerWindow { get { return Window.GetWindow(this); } }

@@ -22,30 +22,30 @@ namespace ViewMaker.Core.Wpf
 
         private static void CommandCallback(DependencyObject obj, DependencyPropertyChangedEventArgs args)
         {
-            var t = obj as ToggleButton;
-            if (t != null)
+            var toggleButton = obj as ToggleButton;
+            if (toggleButton != null)
             {
                 if (args.OldValue == null && args.NewValue != null)
                 {
-                    t.Checked += CheckedUncheckedHandler;
-                    t.Unchecked += CheckedUncheckedHandler;
+                    toggleButton.Checked += CheckedUncheckedHandler;
+                    toggleButton.Unchecked += CheckedUncheckedHandler;
                 }
                 else if (args.OldValue != null && args.NewValue == null)
                 {
-                    t.Checked -= CheckedUncheckedHandler;
-                    t.Unchecked -= CheckedUncheckedHandler;
+                    toggleButton.Checked -= CheckedUncheckedHandler;
+                    toggleButton.Unchecked -= CheckedUncheckedHandler;
                 }
             }
         }
 
         private static void CheckedUncheckedHandler(object sender, RoutedEventArgs e)
         {
-            var t = e.OriginalSource as ToggleButton;
-            if (t != sender) return;
+            var toggleButton = e.OriginalSource as ToggleButton;
+            if (toggleButton != sender) return;
 
-            var c = (ICommand) t.GetValue(CommandProperty);
-            if (c != null)
-                c.Execute(null);
+            var command = (ICommand) toggleButton.GetValue(CommandProperty);
+            if (command != null)
+                command.Execute(null);
         }
     }
 }

@@ -60,9 +60,9 @@ namespace ViewMaker.Core.Wpf
         private static DataGrid GetParentDataGrid(DependencyObject obj)
         {
             if (obj == null) return null;
-            var p = VisualTreeHelper.GetParent(obj);
-            if (p is DataGrid) return (DataGrid)p;
-            else return GetParentDataGrid(p);
+            var parent = VisualTreeHelper.GetParent(obj);
+            if (parent is DataGrid) return (DataGrid)parent;
+            else return GetParentDataGrid(parent);
             
         }
     }

@@ -25,7 +25,6 @@ namespace ViewMaker.Core.Wpf
             Selector selector = obj as Selector;
             if (selector != null)
             {
-                ICommand command = (ICommand)args.NewValue;
                 if (args.OldValue == null && args.NewValue != null)
                 {
                     selector.SelectionChanged += new SelectionChangedEventHandler(SelectionChangedHandler);
@@ -39,10 +38,10 @@ namespace ViewMaker.Core.Wpf
 
         private static void SelectionChangedHandler(object sender, SelectionChangedEventArgs e)
         {
-            Selector s = e.OriginalSource as Selector;
-            if (s != sender) return;
+            Selector selector = e.OriginalSource as Selector;
+            if (selector != sender) return;
 
-            ICommand command = (ICommand)s.GetValue(CommandProperty);
+            ICommand command = (ICommand)selector.GetValue(CommandProperty);
             if (command != null)
                 command.Execute(e.AddedItems);
         }

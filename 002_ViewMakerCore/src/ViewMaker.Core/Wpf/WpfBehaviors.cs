@@ -37,7 +37,6 @@ namespace ViewMaker.Core.Wpf {
         private static void CommandCallback(DependencyObject obj, DependencyPropertyChangedEventArgs args) {
             var treeView = obj as TreeView;
             if (treeView != null) {
-                ICommand command = (ICommand)args.NewValue;
 
                 if (args.OldValue == null && args.NewValue != null) {
                     treeView.SelectedItemChanged += SelectedItemChangedHandler;
@@ -86,7 +85,6 @@ namespace ViewMaker.Core.Wpf {
         }
 
         static void RequestNavigateHandler(object sender, RequestNavigateEventArgs e) {
-            var hyperlink = e.OriginalSource as Hyperlink;
             // opens the url with the default handler
             Process.Start(new ProcessStartInfo(e.Uri.AbsoluteUri) { UseShellExecute = true });
             e.Handled = true;

@@ -87,58 +87,58 @@ namespace ViewMaker.Core.Wpf
 
             if (e.Command == ViewCommands.Validate)
             {
-                var p = (ValidateViewCommandInfo)e.Parameter;
-                content.UpdateBindingSource(p.AreaName);
-                p.IsValid = !content.HasErrorChildren(p.AreaName);
+                var info = (ValidateViewCommandInfo)e.Parameter;
+                content.UpdateBindingSource(info.AreaName);
+                info.IsValid = !content.HasErrorChildren(info.AreaName);
             }
 
             if (e.Command == ViewCommands.ShowMessage)
             {
-                var p = (ShowMessageViewCommandInfo)e.Parameter;
-                switch (p.Style)
+                var info = (ShowMessageViewCommandInfo)e.Parameter;
+                switch (info.Style)
                 {
                     case MessageBoxStyle.Ok:
-                        MessageBox.Show(p.Message, p.Title, MessageBoxButton.OK);
-                        p.Result = true;
+                        MessageBox.Show(info.Message, info.Title, MessageBoxButton.OK);
+                        info.Result = true;
                         break;
                     case MessageBoxStyle.OkCancel:
-                        p.Result = MessageBox.Show(p.Message, p.Title, MessageBoxButton.OKCancel) == MessageBoxResult.OK;
+                        info.Result = MessageBox.Show(info.Message, info.Title, MessageBoxButton.OKCancel) == MessageBoxResult.OK;
                         break;
                     default:
-                        throw new NotImplementedException(p.Style.ToString());
+                        throw new NotImplementedException(info.Style.ToString());
                 }
             }
 
             if (e.Command == ViewCommands.ShowOpenFile)
             {
-                var p = (SelectFileViewCommandInfo)e.Parameter;
+                var info = (SelectFileViewCommandInfo)e.Parameter;
                 var dialog = new OpenFileDialog();
-                dialog.Filter = p.Filter;
+                dialog.Filter = info.Filter;
                 bool? result = dialog.ShowDialog();
                 if (result.HasValue && result.Value)
                 {
-                    p.FileStream = new FileStream(dialog.FileName, FileMode.Open, FileAccess.Read);
+                    info.FileStream = new FileStream(dialog.FileName, FileMode.Open, FileAccess.Read);
                 }
                 else
                 {
-                    p.FileStream = null;
+                    info.FileStream = null;
                 }
 
                 Mouse.SetCursor(content.Cursor);                
             }
             else if (e.Command == ViewCommands.ShowSaveFile)
             {
-                var p = (SelectFileViewCommandInfo)e.Parameter;
+                var info = (SelectFileViewCommandInfo)e.Parameter;
                 var dialog = new SaveFileDialog();
-                dialog.Filter = p.Filter;
+                dialog.Filter = info.Filter;
                 bool? result = dialog.ShowDialog();
                 if (result.HasValue && result.Value)
                 {
-                    p.FileStream = new FileStream(dialog.FileName, FileMode.Create, FileAccess.Write);
+                    info.FileStream = new FileStream(dialog.FileName, FileMode.Create, FileAccess.Write);
                 }
                 else
                 {
-                    p.FileStream = null;
+                    info.FileStream = null;
                 }
                 Mouse.SetCursor(content.Cursor);
                 
@@ -173,17 +173,17 @@ namespace ViewMaker.Core.Wpf
                     {
                         foreach (var prop in pair.Value)
                         {
-                            var be = element.GetBindingExpression(prop);
-                            if (be == null) continue;
+                            var expression = element.GetBindingExpression(prop);
+                            if (expression == null) continue;
 
-                            var binding = be.ParentBinding;
+                            var binding = expression.ParentBinding;
                             // Don't update to OneTime or OneWay binding expressions.
                             if (binding.Mode == BindingMode.OneTime || binding.Mode == BindingMode.OneWay)
                             {
                                 continue;
                             }
 
-                            be.UpdateSource();
+                            expression.UpdateSource();
                         }
                     }
                 }

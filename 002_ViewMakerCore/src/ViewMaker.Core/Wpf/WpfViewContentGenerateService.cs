@@ -80,7 +80,7 @@ namespace ViewMaker.Core.Wpf
 			layout = layout ?? ServiceLocator.GetService<IViewLayoutGenerator>().Generate(viewModel, LayoutGenerateFlag.All);
 			if (layout == null)
 			{
-				layout = layout ?? new ViewLayoutItem(null, "Empty");
+				layout = new ViewLayoutItem(null, "Empty");
 				// エラーメッセージ表示用のダミー
 				ViewLayoutBuilder.SetCaption(ViewLayoutBuilder.AddChild(layout, "Message", ViewControlType.Label), "Empty");
 			}

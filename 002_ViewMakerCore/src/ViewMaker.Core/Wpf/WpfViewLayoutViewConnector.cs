@@ -36,7 +36,7 @@ namespace ViewMaker.Core.Wpf
             }
             else
             {
-                content.Loaded += (e, t) =>
+                content.Loaded += (sender, args) =>
                 {
                     ConnectEditor();
                 };
@@ -49,7 +49,7 @@ namespace ViewMaker.Core.Wpf
             //edit
             var menuEditLayout = new MenuItem() { Header = "Edit Layout" };
             content.ContextMenu.Items.Add(menuEditLayout);
-            menuEditLayout.Click += (e, t) =>
+            menuEditLayout.Click += (sender, args) =>
             {
                 view.Show();
                 editor.Activate();
@@ -60,21 +60,21 @@ namespace ViewMaker.Core.Wpf
             //view xaml
             var menuViewXaml = new MenuItem() { Header = "View XAML" };
             content.ContextMenu.Items.Add(menuViewXaml);
-            menuViewXaml.Click += (e, t) =>
+            menuViewXaml.Click += (sender, args) =>
             {
                 editor.ShowXamlCommand.Execute(null);
             };
             //view layout file
             var menuViewLayoutXml = new MenuItem() { Header = "View Layout File" };
             content.ContextMenu.Items.Add(menuViewLayoutXml);
-            menuViewLayoutXml.Click += (e, t) =>
+            menuViewLayoutXml.Click += (sender, args) =>
             {
                 editor.ShowLayoutViewerCommand.Execute(null);
             };
             //saved layout list
             var menuLayoutList = new MenuItem() { Header = "Layout List" };
             content.ContextMenu.Items.Add(menuLayoutList);
-            menuLayoutList.Click += (e, t) =>
+            menuLayoutList.Click += (sender, args) =>
             {
                 ViewUtil.ShowDialog(new ViewLayoutDataViewModel(), true);
             };
@@ -125,9 +125,9 @@ namespace ViewMaker.Core.Wpf
             }
         }
         
-        #region Instance element adoner
+        #region Instance element adorner
         MarkerAdorner preAdorner;
-        delegate void UpdatMakerDelegate(ViewLayoutItem current);
+        delegate void UpdateMarkerDelegate(ViewLayoutItem current);
         private void ViewModel_PropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)
         {
             if (e.PropertyName == "CurrentItem")
@@ -185,7 +185,7 @@ namespace ViewMaker.Core.Wpf
         private void MakeCanvasThumb(FrameworkElement ele)
         {
             var parent = ele.Parent as System.Windows.Controls.Grid;
-            var grid = parent != null ? (FrameworkElement)parent : (FrameworkElement)ele;
+            var grid = parent != null ? parent : ele;
             var canvas = grid.Parent as Canvas;
             if (canvas != null)
             {
@@ -247,20 +247,20 @@ namespace ViewMaker.Core.Wpf
                 ele = xaml == null ? null : (FrameworkElement)System.Windows.Markup.XamlReader.Parse(xaml);
                 content.Content = ele;
             }
-            catch (System.Windows.Markup.XamlParseException xx)
+            catch (System.Windows.Markup.XamlParseException parseError)
             {
-                System.Diagnostics.Debug.WriteLine(xx.ToString());
+                System.Diagnostics.Debug.WriteLine(parseError.ToString());
                 System.Diagnostics.Debug.WriteLine(xaml);
-                var ee = xx.LineNumber > 0 ? xaml.Split('\n').Skip(xx.LineNumber - 1).First() : "";
-                content.Content = xx.Message + "\n" + ee;
+                var lineText = parseError.LineNumber > 0 ? xaml.Split('\n').Skip(parseError.LineNumber - 1).First() : "";
+                content.Content = parseError.Message + "\n" + lineText;
             }
-            catch (Exception x)
+            catch (Exception error)
             {
-                System.Diagnostics.Debug.WriteLine(x.ToString());
+                System.Diagnostics.Debug.WriteLine(error.ToString());
                 System.Diagnostics.Debug.WriteLine(xaml);
-                content.Content = x.Message;
+                content.Content = error.Message;
             }
-            Dispatcher.BeginInvoke(new UpdatMakerDelegate(UpdateMarker), DispatcherPriority.Background, editor.CurrentItem);
+            Dispatcher.BeginInvoke(new UpdateMarkerDelegate(UpdateMarker), DispatcherPriority.Background, editor.CurrentItem);
             var window = content as Window;
             if (window != null) window.Activate();
         }

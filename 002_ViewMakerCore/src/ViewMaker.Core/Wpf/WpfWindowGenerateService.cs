@@ -19,8 +19,7 @@ namespace ViewMaker.Core.Wpf
 
             WpfWindowView view = new WpfWindowView(layout, viewModel);
 
-            var root =
-                BuildContent(view.Window, viewModel, layout, true, editable);
+            BuildContent(view.Window, viewModel, layout, true, editable);
             return view;
         }
     }

@@ -34,42 +34,42 @@ namespace ViewMaker.Core.Wpf
             if (rootItem.Caption != null)
                 Window.Title = rootItem.Caption;
 
-            var win = rootItem.Element.WindowSettings;
+            var settings = rootItem.Element.WindowSettings;
 
-            if (win.State.HasValue)
+            if (settings.State.HasValue)
             {
-                Window.WindowState = win.State.Value;
+                Window.WindowState = settings.State.Value;
             }
             else
             {
                 Window.SizeToContent = SizeToContent.WidthAndHeight;
-                Window.ContentRendered += (e, t) => { Window.SizeToContent = SizeToContent.Manual; };
-                if (win.Height != null)
+                Window.ContentRendered += (sender, args) => { Window.SizeToContent = SizeToContent.Manual; };
+                if (settings.Height != null)
                 {
-                    Window.Height = win.Height.Value;
+                    Window.Height = settings.Height.Value;
                     Window.SizeToContent = SizeToContent.Width;
                 }
-                if (win.Width != null)
+                if (settings.Width != null)
                 {
-                    Window.Width = win.Width.Value;
+                    Window.Width = settings.Width.Value;
                     Window.SizeToContent = Window.SizeToContent == SizeToContent.Width ? SizeToContent.Manual : SizeToContent.Height;
                 }
             }
 
-            if (win.FontSize != null)
-                Window.FontSize = win.FontSize.Value;
+            if (settings.FontSize != null)
+                Window.FontSize = settings.FontSize.Value;
 
-            if (!string.IsNullOrEmpty(win.Foreground))
-                Window.Foreground = (Brush)TypeDescriptor.GetConverter(typeof(Brush)).ConvertFromString(win.Foreground);
+            if (!string.IsNullOrEmpty(settings.Foreground))
+                Window.Foreground = (Brush)TypeDescriptor.GetConverter(typeof(Brush)).ConvertFromString(settings.Foreground);
 
-            if (!string.IsNullOrEmpty(win.Background))
-                Window.Background = (Brush)TypeDescriptor.GetConverter(typeof(Brush)).ConvertFromString(win.Background);
+            if (!string.IsNullOrEmpty(settings.Background))
+                Window.Background = (Brush)TypeDescriptor.GetConverter(typeof(Brush)).ConvertFromString(settings.Background);
 
-            if (win.ResizeMode != null)
-                Window.ResizeMode = win.ResizeMode.Value;
+            if (settings.ResizeMode != null)
+                Window.ResizeMode = settings.ResizeMode.Value;
 
-            if (!string.IsNullOrEmpty(win.ClosingCommand))
-                BindingOperations.SetBinding(Window, WindowClosingBehavior.CommandProperty, new Binding(win.ClosingCommand));
+            if (!string.IsNullOrEmpty(settings.ClosingCommand))
+                BindingOperations.SetBinding(Window, WindowClosingBehavior.CommandProperty, new Binding(settings.ClosingCommand));
         }
 
         public void Show()
