@@ -4,32 +4,6 @@ using System.ComponentModel.Composition.Primitives;
 using System.Reflection;
 using System.Collections.Generic;
 
-namespace ViewMaker.Core {
-    [Serializable]
-    public class ShowMessageViewCommandInfo {
-        string m_Title;
-        string m_Message;
-        MessageBoxStyle m_Style;
-        bool? m_Result;
-        public string Title {
-            get { return m_Title; }
-            set { m_Title = value; }
-        }
-        public string Message {
-            get { return m_Message; }
-            set { m_Message = value; }
-        }
-        public MessageBoxStyle Style {
-            get { return m_Style; }
-            set { m_Style = value; }
-        }
-        public bool? Result {
-            get { return m_Result; }
-            set { m_Result = value; }
-        }
-    }
-}
-
 namespace ViewMaker.Core.Utils {
     public static class ServiceLocator {
         static CompositionContainer staticContainer;
@@ -48,10 +22,10 @@ namespace ViewMaker.Core.Utils {
             staticCatalog.Catalogs.Add(new AssemblyCatalog(Assembly.GetExecutingAssembly()));
         }
 
-        public static T GetService<T>(string contactName = null) where T : class {
-            T retVal = dynamicContainer.GetExportedValueOrDefault<T>(contactName);
+        public static T GetService<T>(string contractName = null) where T : class {
+            T retVal = dynamicContainer.GetExportedValueOrDefault<T>(contractName);
             if (retVal == null)
-                retVal = staticContainer.GetExportedValueOrDefault<T>(contactName);
+                retVal = staticContainer.GetExportedValueOrDefault<T>(contractName);
             return retVal;
         }
 
