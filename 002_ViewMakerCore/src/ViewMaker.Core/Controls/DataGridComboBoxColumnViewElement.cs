@@ -3,7 +3,6 @@ using System.ComponentModel;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Xml.Serialization;
-using System.Linq;
 
 namespace ViewMaker.Core.Controls {
     public class DataGridComboBoxColumnViewElement : DataGridColumnViewElement {

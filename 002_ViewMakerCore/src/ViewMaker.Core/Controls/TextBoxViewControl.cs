@@ -1,7 +1,6 @@
 using System.ComponentModel;
 using System.ComponentModel.DataAnnotations;
 using System.Collections.Generic;
-using System.Linq;
 
 namespace ViewMaker.Core.Controls {
     public class TextBoxViewControl : HeaderViewControl {
